@@ -1,0 +1,299 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Sockets;
+
+
+using UnityEngine;
+using System.Collections;
+
+public class HuOpt : MonoBehaviour
+{
+	public Transform[] butt;
+	public UILabel[] Label;
+	public Transform[] back;
+	
+	bool DuiJIdf=false;
+	public bool DuijiaIdf
+    {
+        get { return DuiJIdf; }
+    }
+	
+	
+	byte Ret;
+	private static HuOpt huopt=null;
+    public static HuOpt solf
+    {
+        get { return huopt; }
+    }
+	
+	
+	public int QiHufanshu=16;
+	private int Caifbl
+    {
+        get { return GameRun.Self.CaifuPower; }
+    }
+    private long Fanjdj
+    {
+        get { return Room.currRoomInfo.diJin; }
+    }
+    private byte Jiabcu
+    {
+        get { return GameRun.Self.playjbci; }
+    }
+	
+	private long allfenshu=0;
+	private long heJfanshu=0;
+	private long allwincoin=0;
+	// Use this for initialization
+	void Start () {
+		if(huopt==null)
+		{huopt=this;}
+	
+		Init();
+	}
+
+	public  void Init()
+	{
+		foreach(Transform ss in butt)
+		{
+			ss.gameObject.SetActiveRecursively(false);
+		}
+		foreach(Transform ss in back)
+		{
+			ss.gameObject.SetActiveRecursively(false);
+		}
+        foreach (UILabel ss in Label)
+        {
+            ss.transform.gameObject.SetActiveRecursively(false);
+        }
+		
+		allfenshu=0;
+		allwincoin=0;
+	}
+	
+	public void Show()
+	{
+        Potanim();
+		foreach(Transform ss in back)
+		{
+			ss.gameObject.SetActiveRecursively(true);
+		}
+		foreach(UILabel ss in Label)
+		{
+            ss.transform.gameObject.SetActiveRecursively(true);
+			ss.text=string.Empty;
+		}
+	}
+	
+	
+	/// <summary>
+	/// Adds this hand's points to the running total; Init resets it, so call Init before each new
+	/// hand.
+	/// </summary>
+	public void HuTypeFX(byte ret,long hutype0,long hutype1)
+	{
+		Ret=ret;
+		RETSuanfen ss=new RETSuanfen();
+		ss.GetArr(ss.itemArr,(UInt64)hutype0,(UInt64)hutype1);
+		foreach(sfItem ssitem in ss.itemArr)
+		{
+			allfenshu+=ssitem.fan;
+			// A pattern worth zero still adds one point to the total.
+			if(ssitem.fan==0)
+			{allfenshu++;}
+		}
+		ss.buhua=GameRun.Self.playerBuhuaPai.GetPlayerPai(0);
+		ss.hands=GameRun.Self.playerHandsPai.GetPlayerPai(0);
+		ss.cpg=GameRun.Self.playerCpgPai.GetPlayerPai(0);
+        
+        ss.Anindex = GameRun.Self.playerCpgPai.GetAngangIndex(0);//获取到当前暗杠数量
+
+		int  bfanshu=0;
+		foreach( byte  bs in ss.buhua)
+		{
+			if(bs>0)
+			{bfanshu++;}
+					
+		}
+		
+		// Eight or more flowers count for no points at all.
+		if(bfanshu>=8)
+		{bfanshu=0;}
+        int hfanshu = 0;
+		foreach( byte  bs in ss.hands)
+		{
+			if(bs == GameRun.Self.LaiziArr[0] )
+			{hfanshu++;}
+					
+		}
+		foreach( byte  bs in ss.cpg)
+		{
+			if(bs == GameRun.Self.LaiziArr[0] )
+			{hfanshu++;}					
+		}
+		allfenshu+=bfanshu;
+		// Each wild tile in hand or melds doubles the points, and so does each doubling. For
+		// example, 5 points with 2 wild tiles and 1 doubling gives 5*4*2 = 40.
+		heJfanshu=allfenshu*((int)Mathf.Pow(2, hfanshu))*((int)Mathf.Pow(2, Jiabcu));
+		// Coins are the doubled points times the wealth factor times the room's base stake.
+		allwincoin=heJfanshu*Caifbl*Fanjdj;
+	}
+	
+	
+	
+	public void ShowHuOPt(bool isshob)
+	{
+
+		Show();
+        int buffx = 55;
+		if(isshob)
+		{
+			// Ret 0 shows both buttons side by side with the point and coin labels. Ret 1 shows a
+			// single centred button and the minimum-points notice.
+			if(Ret==0)
+			{
+				butt[1].gameObject.SetActiveRecursively(true);
+				butt[0].gameObject.SetActiveRecursively(true);
+                butt[1].localPosition = new Vector3(-buffx, butt[1].localPosition.y, butt[1].localPosition.z);
+                butt[0].localPosition = new Vector3(buffx, butt[0].localPosition.y, butt[0].localPosition.z);
+				ShowLabel(0);
+			}
+			else if(Ret==1)
+			{
+
+				butt[1].gameObject.SetActiveRecursively(true);
+                butt[1].localPosition = new Vector3(0, butt[1].localPosition.y, butt[1].localPosition.z);
+				ShowLabel(2);
+			}
+		}
+		else 
+		{
+
+			butt[2].gameObject.SetActiveRecursively(true);
+			butt[0].gameObject.SetActiveRecursively(true);
+
+            butt[2].localPosition = new Vector3(-buffx, butt[2].localPosition.y, butt[2].localPosition.z);
+            butt[0].localPosition = new Vector3(buffx, butt[0].localPosition.y, butt[0].localPosition.z);
+			ShowLabel(1);
+		}
+	}
+
+
+	
+	private void ShowLabel(byte index)
+	{
+		if(index==0)
+		{
+			
+			string a=GameString.cnString.Hu_fanshu;
+			string b=GetCoinNumStr(heJfanshu)+GameString.cnString.Sf_fan;
+			string c=GetCoinNumStr(allwincoin)+GameString.cnString.Hu_Coin;
+			
+			Label[0].text=a;
+			Label[1].text=b;
+			// When the win is more than the opponent's coins in the room's coin type, the cap
+			// notice replaces the coin amount.
+			if(allwincoin>Desk.Players[1].GetCoin(Room.currRoomInfo.coinType))
+			{
+				string d=GameString.cnString.Hu_dafeiplay;
+				Label[4].text=d;
+				
+			}
+			else
+			{
+			
+				Label[2].text=c;
+			}
+		}
+		else if(index==1)
+		{
+			string a=GameString.cnString.Hu_fanshu;
+			string b=GetCoinNumStr(heJfanshu)+GameString.cnString.Sf_fan;
+			string c=GetCoinNumStr(allwincoin)+GameString.cnString.Hu_Coin;
+			string d=GameString.cnString.Hu_jiabei;
+			
+			Label[0].text=a;
+			Label[1].text=b;
+			Label[3].text=d;
+			if(allwincoin>Desk.Players[1].GetCoin(Room.currRoomInfo.coinType))
+			{
+				string d2=GameString.cnString.Hu_dafeiplay;
+				Label[4].text=d2;
+				
+			}
+			else
+			{
+			
+				Label[2].text=c;
+			}
+		}
+		else if(index==2)
+		{
+			string d=GameString.cnString.Hu_weidaqihu;
+			Label[4].text=d;
+		}
+	}
+	
+	//得到金字额显示字符串
+	public string GetCoinNumStr(long num)
+	{
+		string numstr = string.Empty;
+
+		long tempnum = num;
+		long xishu, ss;
+		// The value is shown with two truncated decimals in units of a hundred million or ten
+		// thousand. For example, 123456789 gives "1.23" with coinScale[8], and 12345 gives "1.23"
+		// with coinScale[4].
+		if(tempnum >= 100000000)
+		{
+			xishu = tempnum / 100000000;
+			ss = tempnum % 100000000 / 1000000; 
+			numstr = xishu + "." + ss.ToString("D2") + ConstString.coinScale[8];
+		}
+		else if(tempnum >= 10000)
+		{
+			xishu = tempnum / 10000;
+			ss = tempnum % 10000 / 100;
+			numstr = xishu + "." + ss.ToString("D2") + ConstString.coinScale[4];
+		}
+		else if(tempnum > 0)
+		{
+			numstr = tempnum.ToString();
+		}
+		// Zero gets "0". A negative value falls through every branch and returns an empty string.
+		if(num == 0)
+			numstr = "0";
+
+		return numstr;
+	}
+
+
+
+    private void  Potanim()
+    { 
+        float showtime = 0.1f;
+        StartCoroutine(Playpotanim(showtime));
+
+    }
+    /// <summary>
+    /// Scales the popup from 0 toward 1.5 over tme seconds. The last frame may stop just short of
+    /// 1.5, because the ratio is taken before the loop checks the time.
+    /// </summary>
+    IEnumerator Playpotanim(float tme)
+    {
+
+        float pagtime = 0;
+        float starttime = Time.time;
+        float ratio = 0.0f;
+        float size = 0;
+        while (pagtime < tme)
+        {
+            pagtime = Time.time - starttime;
+            ratio = pagtime / tme;
+            size = Mathf.Lerp(0, 1.5f, ratio);
+            this.transform.localScale = new Vector3(size, size, size);
+            yield return 2;
+        }
+        yield return 2;
+    }
+}
