@@ -342,10 +342,6 @@ public class GameRun : MonoBehaviour {
 
     }
 
-    /// <summary>
-    /// MessageLogic.OnGameStart is called a second time unconditionally at line 338, so outside
-    /// teach mode it runs twice.
-    /// </summary>
     public void G_Begin(byte zhuangIdx, byte[] saizi, List<byte> paiArr)
     {
 
@@ -353,10 +349,6 @@ public class GameRun : MonoBehaviour {
         {
             MessageLogic.OnGameStart();
         }
-
-
-
-        MessageLogic.OnGameStart();
         SoundHelper.Self.SetSmoothSound(SoundType.backSound, 0.5f, 100);
 
         currGameState = 2;
@@ -570,11 +562,10 @@ public class GameRun : MonoBehaviour {
                     StartCoroutine(playDapaiAni(playerIndex, pai));
 
                 }
-                // Qihuanshound is never set to true here, so the background music switch restarts
-                // on every ready declaration.
                 if (!Qihuanshound)
                 {
                     StartCoroutine(QiehuanbackSound());
+                    Qihuanshound = true;
                 }
                 UIeffectHelper.solf.Show_TingP(playerIndex);
                 break;
@@ -969,6 +960,7 @@ public class GameRun : MonoBehaviour {
 
     IEnumerator playFanlaiziAni(byte pizi)
     {
+        playerDeskPai.ShowLaizi(pizi);
         playerHandsPai.SetLaiziFlg(0);
         playerHandsPai.SortHandsPai(0, true);
         UILaizi.Self.ShowLaizi();

@@ -237,7 +237,22 @@ public class HandsPai : PaiArr
     #region 设置玩家牌堆
     public void SetPlayerLeftPai(byte playerIndex, List<byte> pai, byte lastpai)
     {
-
+        // A shown slot 0 holds the last tile; a hidden one stays hidden and GetPlayerPai fills it
+        // from the discard. The visible slots 1-13 take the rest in order.
+        List<byte> rest = new List<byte>(pai);
+        if (AllPai[playerIndex][0].Visible)
+        {
+            rest.Remove(lastpai);
+            AllPai[playerIndex][0].PaiVal = lastpai;
+        }
+        int k = 0;
+        for (int i = 1; i < cnPaiNum && k < rest.Count; i++)
+        {
+            if (AllPai[playerIndex][i].Visible)
+            {
+                AllPai[playerIndex][i].PaiVal = rest[k++];
+            }
+        }
     }
     #endregion
 

@@ -297,7 +297,7 @@ public class Majiang : MonoBehaviour
             uipaiMouseOut(this);
     }
 
-    public void MoveTo(Vector3 pos, float time)
+    public void MoveTo(Vector3 pos, float time = 0)
     {
         // An inactive object can't run coroutines, so it jumps. A time of zero or less also jumps.
         if (time > 0 && gameObject.active)

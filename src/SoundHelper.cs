@@ -22,6 +22,10 @@ public enum SoundType
     player1 =8,//玩家头像1";
     player2 =9,//玩家头像2";
     player3 =10,//玩家头像3";
+    uiSound = 11,
+    majiangSound = 12,
+    deskSound = 13,
+    effectSound = 14,
 }
 
 /// <summary>

@@ -1,0 +1,9 @@
+/// <summary>
+/// Indexes UIeffectHelper.uieffectobject.
+/// </summary>
+public enum UIeffectType
+{
+    JiaB,
+    TingP,
+    LongW,
+}
