@@ -48,7 +48,7 @@ public static class Host
     static List<Transform> children(Transform t)
     {
         List<Transform> ret = new List<Transform>();
-        for (int i = 0; i < t.childCount; i++)
+        for (int i = 0; i < t.GetChildCount(); i++)
             ret.Add(t.GetChild(i));
         return ret;
     }
@@ -131,6 +131,8 @@ public static class Host
             sb.AppendLine(path + "  \"" + label.text + "\"");
         if (sprite != null && sprite.enabled)
             sb.AppendLine(path + "  sprite " + sprite.spriteName);
+        if (t.GetComponent<UIImageButton>() != null)
+            sb.AppendLine(path + "  button");
         if (mj != null)
             return;
         List<Transform> kids = children(t);

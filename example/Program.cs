@@ -40,7 +40,15 @@ public static class Program
         while (true)
         {
             double now = clock.Elapsed.TotalSeconds;
-            Engine.Frame((float)(now - last));
+            // As Unity's console, an exception is logged and the frames go on.
+            try
+            {
+                Engine.Frame((float)(now - last));
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine(e);
+            }
             last = now;
             string cmd = null;
             lock (lines)

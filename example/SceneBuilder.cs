@@ -70,12 +70,12 @@ public static class SceneBuilder
         // The tile: face renderer, glow, mesh, clips and a collider.
         GameObject pai = node("mj", prefabs).gameObject;
         Majiang mj = pai.AddComponent<Majiang>();
-        mj.PaiRender = add<MeshRenderer>("face", pai.transform);
+        mj.PaiRender = add<Renderer>("face", pai.transform);
         mj.PaiRender.sharedMaterial = new Material(Shader.Find("Bumped Diffuse"));
         mj.Shaoguang = node("shaoguang", pai.transform).gameObject;
         mj.currMesh = pai.AddComponent<MeshFilter>();
         pai.AddComponent<Animation>();
-        pai.AddComponent<BoxCollider>();
+        pai.AddComponent<Collider>();
 
         GameObject[] uiEffects = new GameObject[3];
         Transform jiab = node("JiaB", prefabs);
@@ -84,8 +84,7 @@ public static class SceneBuilder
         uiEffects[(int)UIeffectType.TingP] = node("TingP", prefabs).gameObject;
         uiEffects[(int)UIeffectType.LongW] = node("LongW", prefabs).gameObject;
 
-        add<MJAniRes>("MJAniRes", null).gameObject.AddComponent<Animation>();
-        anim(GameObject.Find("MJAniRes"), MJAniRes.mjIdleAni, MJAniRes.mjStandAni, MJAniRes.mjStandAni1,
+        anim(add<MJAniRes>("MJAniRes", null).gameObject, MJAniRes.mjIdleAni, MJAniRes.mjStandAni, MJAniRes.mjStandAni1,
             MJAniRes.mjTurnOverAni, MJAniRes.mjNextAni, MJAniRes.mjMoveToAni, MJAniRes.mjMoveUpAni,
             MJAniRes.mjStandBigAni, MJAniRes.mjDaopai, MJAniRes.mjTingpai);
         ChangeCol col = add<ChangeCol>("ChangeCol", null);
@@ -141,7 +140,7 @@ public static class SceneBuilder
         show.colorBar = nodes("colorBar", 2, show.transform);
         foreach (Transform bar in show.colorBar)
             anim(bar.gameObject, "currOperAni");
-        show.num_rect = new Renderer[] { add<MeshRenderer>("num_rect0", show.transform), add<MeshRenderer>("num_rect1", show.transform) };
+        show.num_rect = new Renderer[] { add<Renderer>("num_rect0", show.transform), add<Renderer>("num_rect1", show.transform) };
         foreach (Renderer r in show.num_rect)
             r.sharedMaterial = new Material(Shader.Find("Unlit"));
 
@@ -189,7 +188,7 @@ public static class SceneBuilder
         for (int i = 0; i < 2; i++)
         {
             Transform user = node("user" + i, info.transform);
-            user.gameObject.AddComponent<BoxCollider>();
+            user.gameObject.AddComponent<Collider>();
             add<UILabel>("name", user);
             add<UISprite>("back", user);
             Transform frm = node("frm" + i, info.transform);

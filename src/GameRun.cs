@@ -790,7 +790,7 @@ public class GameRun : MonoBehaviour {
          {
           reconnectFar = siteplayerindex[dachuArr[dachuArr.Count - 1][1]];
          }
-         this.playerHandsPai.ReConncet(hands, mypai, lastpai);
+         this.playerHandsPai.ReConncet(hands, new List<byte>(mypai), lastpai);
          this.playerCpgPai.ReConnect(cpgpai, cpgoper);
          this.playerBuhuaPai.ReConncet(buhuapai);
 

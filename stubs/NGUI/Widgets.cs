@@ -1,0 +1,116 @@
+// Stand-in for the NGUI widgets, tweener and helpers (headless: nothing is drawn).
+using System.Text.RegularExpressions;
+using UnityEngine;
+
+public class UIWidget : MonoBehaviour
+{
+    // The widget's size before its localScale.
+    public virtual Vector2 relativeSize
+    {
+        get { return new Vector2(1, 1); }
+    }
+}
+
+public class UILabel : UIWidget
+{
+    // Width of one printed character, in units of the label's localScale (its font size).
+    const float GlyphWidth = 0.5f;
+
+    public string text = "";
+    public Color bColor = Color.white, eColor = Color.white;
+
+    // NGUI colour codes such as [f0f0f0] and [-] are not printed.
+    public override Vector2 relativeSize
+    {
+        get { return new Vector2(Regex.Replace(text, @"\[([0-9a-fA-F]{6}|-)\]", "").Length * GlyphWidth, 1); }
+    }
+}
+
+public class UISprite : UIWidget
+{
+    public string spriteName;
+}
+
+public class UISlicedSprite : UISprite
+{
+}
+
+public class UIFilledSprite : UISprite
+{
+    public float fillAmount = 1;
+}
+
+public class UIPanel : MonoBehaviour
+{
+}
+
+// Swaps its target's sprite on hover and press, as NGUI's does.
+public class UIImageButton : MonoBehaviour
+{
+    public UISprite target;
+    public string normalSprite, hoverSprite, pressedSprite;
+
+    void OnHover(bool isOver)
+    {
+        Show(isOver ? hoverSprite : normalSprite);
+    }
+
+    void OnPress(bool pressed)
+    {
+        Show(pressed ? pressedSprite : normalSprite);
+    }
+
+    void Show(string sprite)
+    {
+        if (target != null)
+        {
+            target.spriteName = sprite;
+        }
+    }
+}
+
+// Headless, a tween ends at once: playing forward opens its window, backward closes it.
+public class UITweener : MonoBehaviour
+{
+    // Headless, the tween ends at once: forward opens the window (scale one), back closes it
+    // (scale zero); the window's object stays active, as with NGUI's scale tween.
+    public void Play(bool forward)
+    {
+        transform.localScale = forward ? Vector3.one : Vector3.zero;
+    }
+}
+
+public static class NGUIMath
+{
+    // The bounds of the active widgets under child, in root's local space.
+    public static Bounds CalculateRelativeWidgetBounds(Transform root, Transform child)
+    {
+        Bounds b = new Bounds(Vector3.zero, Vector3.zero);
+        bool first = true;
+        foreach (UIWidget w in child.GetComponentsInChildren<UIWidget>())
+        {
+            Vector2 size = w.relativeSize;
+            for (int i = 0; i < 4; i++)
+            {
+                Vector3 corner = new Vector3((i % 2 - 0.5f) * size.x, (i / 2 - 0.5f) * size.y, 0);
+                Vector3 p = root.InverseTransformPoint(w.transform.TransformPoint(corner));
+                if (first)
+                {
+                    b = new Bounds(p, Vector3.zero);
+                    first = false;
+                }
+                b.Encapsulate(p);
+            }
+        }
+        return b;
+    }
+}
+
+public static class NGUITools
+{
+    // Both bounds are included.
+    public static int RandomRange(int min, int max)
+    {
+        return min == max ? min : Random.Range(min, max + 1);
+    }
+}
