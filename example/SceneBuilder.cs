@@ -49,6 +49,9 @@ public static class SceneBuilder
             AnimationClip clip = new AnimationClip();
             clip.name = c;
             a.AddClip(clip, c);
+            // The first clip is the default one, which Play() plays.
+            if (a.clip == null)
+                a.clip = clip;
         }
         return a;
     }
@@ -215,7 +218,10 @@ public static class SceneBuilder
         UIeffectHelper uiEffect = add<UIeffectHelper>("UIeffectHelper", ui);
         uiEffect.uieffectobject = uiEffects;
 
-        ChatBoxex chat = add<ChatBoxex>("ChatBoxex", ui);
+        // ChatBoxex's Awake reads its boxes: wired while asleep, then woken.
+        GameObject chatGo = node("ChatBoxex", ui).gameObject;
+        chatGo.SetActive(false);
+        ChatBoxex chat = chatGo.AddComponent<ChatBoxex>();
         chat.ChatBox = new UIGameTip[2];
         for (int i = 0; i < 2; i++)
         {
@@ -223,6 +229,7 @@ public static class SceneBuilder
             chat.ChatBox[i].lbMsg = add<UILabel>("lbMsg", chat.ChatBox[i].transform);
             chat.ChatBox[i].gameObject.SetActive(false);
         }
+        chatGo.SetActive(true);
         add<UISysTime>("UISysTime", ui).gameObject.AddComponent<UILabel>();
 
         // The settlement panel.

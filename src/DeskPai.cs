@@ -105,7 +105,8 @@ public class DeskPai : PaiArr {
     {
         Show();
         SetSaiziArr(zhuangIdx, saizi);
-        Fapai(cnPaiNum - leftpai - ganpai, true);
+        // The face-up pizi stays shown beside the leftpai tiles still to draw.
+        Fapai(cnPaiNum - leftpai - ganpai - (laizi != 0 ? 1 : 0), true);
         Fapai(ganpai, false);
         if (laizi != 0)
         {

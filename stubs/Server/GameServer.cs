@@ -152,7 +152,8 @@ public class GameServer
                 t.Start(c);
             }
         }
-        catch (Exception e) when (e is SocketException || e is ObjectDisposedException)
+        // Stop: a pending accept fails, a later one finds the listener stopped.
+        catch (Exception e) when (e is SocketException || e is ObjectDisposedException || e is InvalidOperationException)
         {
         }
     }
@@ -160,9 +161,11 @@ public class GameServer
     void serve(object o)
     {
         TcpClient c = (TcpClient)o;
-        NetworkStream s = c.GetStream();
+        NetworkStream s = null;
         try
         {
+            // Stop may close the client before this thread gets its stream.
+            s = c.GetStream();
             byte[] head = new byte[2];
             while (true)
             {
@@ -181,7 +184,7 @@ public class GameServer
         lock (sync)
         {
             clients.Remove(c);
-            if (conn == s)
+            if (s != null && conn == s)
             {
                 // A running round stays with the account for its next login.
                 Console.WriteLine("client dropped");
