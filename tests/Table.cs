@@ -96,6 +96,26 @@ public class Table : IDisposable
             Step();
     }
 
+    // Waits for what the network brings, in frames that take no simulated time, bounded on the
+    // wall clock (Settle cannot see a message that the other side is still handling).
+    public void Await(Func<bool> cond)
+    {
+        Stopwatch sw = Stopwatch.StartNew();
+        while (!cond())
+        {
+            Assert.True(sw.ElapsedMilliseconds < 5000, "not reached in 5 s");
+            Step(0);
+        }
+    }
+
+    // The client starts again: a fresh scene logs in to the same server.
+    public void Restart()
+    {
+        ResetStatics();
+        SceneBuilder.Build();
+        Step(0);
+    }
+
     public void Until(Func<bool> cond, float maxSeconds = 30)
     {
         for (float t = 0; !cond(); t += Dt)

@@ -90,9 +90,7 @@ public class WallTests
             Assert.Equal(144 - 30, Shown());
 
             // The client restarts: a fresh scene logs in to the same server and gets 4_16.
-            typeof(Table).GetMethod("ResetStatics", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
-            SceneBuilder.Build();
-            t.Step(0);
+            t.Restart();
             t.Until(Turn);
             Assert.Equal(144 - 30, Shown());
             Assert.Equal(1, Pizi());
