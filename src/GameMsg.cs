@@ -16,8 +16,15 @@ public class GameMsg : MonoBehaviour
     {
         if (self == null)
             self = this;
-        MessageLogic.Connect(GameConfig.ServerIP, GameConfig.ServerPort);
-        MessageLogic.Send(1, 1, GameConfig.UserName);
+        try
+        {
+            MessageLogic.Connect(GameConfig.ServerIP, GameConfig.ServerPort);
+            MessageLogic.Send(1, 1, GameConfig.UserName);
+        }
+        catch (System.Net.Sockets.SocketException e)
+        {
+            Debug.LogError("cannot reach the server " + GameConfig.ServerIP + ":" + GameConfig.ServerPort + ": " + e.Message);
+        }
     }
 
     void Update()
