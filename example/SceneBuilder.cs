@@ -1,5 +1,4 @@
 // Plays the host's part: builds the table scene that Unity would load, from the real components.
-using System.Collections.Generic;
 using UnityEngine;
 
 public static class SceneBuilder

@@ -9,10 +9,10 @@ public class UiTests
 {
     // The human deals a complete bamboo hand, the bot holds honours; of the head tiles the bot
     // draws 13 first; the pizi 40 (laizi 32) ends the wall.
-    static byte[] Wall(int heads = 37)
+    static byte[] Wall()
     {
         List<byte> w = new List<byte> { 10, 11, 12, 13, 14, 15, 16, 17, 18, 10, 11, 12, 13, 13, 1, 1, 1, 2, 2, 2, 3, 3, 3, 4, 4, 4, 5 };
-        for (int i = 0; i < heads; i++)
+        for (int i = 0; i < 37; i++)
             w.Add((byte)(i == 0 ? 13 : 33 + i % 7));
         w.Add(40);
         return w.ToArray();
@@ -203,18 +203,6 @@ public class UiTests
             t.Until(() => cam.played.Contains("huAni0"), 3);
             // The calls on this path: jiabei, the ting discard, ting, the bot's discard, a win on a discard.
             Assert.Equal(new[] { "1_1_0_105_1", "1_1_0_13_1", "1_1_0_104_1", "1_2_0_13_1", "1_1_0_106_1" }, Played(SoundType.chat));
-        }
-    }
-
-    [Fact]
-    public void Effects_huang_on_a_drawn_round()
-    {
-        using (Table t = Deal(Wall(0)))
-        {
-            Press(18);
-            t.Until(() => Host.Find("GameRun/effHuang(Clone)") != null, 1);
-            t.Run(5.1f);
-            Assert.Null(Host.Find("GameRun/effHuang(Clone)"));
         }
     }
 

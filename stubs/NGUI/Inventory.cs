@@ -44,14 +44,12 @@ public class InvGameItem
         _LastDoNotUse
     }
 
-    public readonly int baseItemID;
     public readonly InvBaseItem baseItem;
     public Quality quality = Quality.Sturdy;
     public int itemLevel = 1;
 
     public InvGameItem(int id, InvBaseItem bi)
     {
-        baseItemID = id;
         baseItem = bi;
     }
 }

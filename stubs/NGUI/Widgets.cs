@@ -44,29 +44,8 @@ public class UIPanel : MonoBehaviour
 {
 }
 
-// Swaps its target's sprite on hover and press, as NGUI's does.
 public class UIImageButton : MonoBehaviour
 {
-    public UISprite target;
-    public string normalSprite, hoverSprite, pressedSprite;
-
-    void OnHover(bool isOver)
-    {
-        Show(isOver ? hoverSprite : normalSprite);
-    }
-
-    void OnPress(bool pressed)
-    {
-        Show(pressed ? pressedSprite : normalSprite);
-    }
-
-    void Show(string sprite)
-    {
-        if (target != null)
-        {
-            target.spriteName = sprite;
-        }
-    }
 }
 
 // Headless, a tween ends at once: playing forward opens its window, backward closes it.
