@@ -53,6 +53,8 @@ public static class Host
         return ret;
     }
 
+    const string Commands = "commands: look [path], press PATH, hover PATH [off], send PATH METHOD [true|false], quit\n";
+
     public static string Run(string line)
     {
         string[] w = line.Trim().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
@@ -60,9 +62,15 @@ public static class Host
             return string.Empty;
         if (w[0] == "look")
             return Look(w.Length > 1 ? w[1] : null);
-        GameObject go = w.Length > 1 ? Find(w[1]) : null;
+        if (w.Length < 2)
+            return Commands;
+        GameObject go = Find(w[1]);
         if (go == null)
             return "no such object\n";
+        // NGUI's camera hits no object whose collider is off: the click or hover goes nowhere.
+        Collider hit = go.GetComponent<Collider>();
+        if (hit != null && !hit.enabled && w[0] != "send")
+            return "ok\n";
         switch (w[0])
         {
             case "press":
@@ -80,7 +88,7 @@ public static class Host
                     go.SendMessage(w[2], SendMessageOptions.DontRequireReceiver);
                 return "ok\n";
         }
-        return "commands: look [path], press PATH, hover PATH [off], send PATH METHOD [true|false], quit\n";
+        return Commands;
     }
 
     // What the screen shows: labels, sprites and visible tiles under the path, each with its path.
@@ -131,7 +139,7 @@ public static class Host
             sb.AppendLine(path + "  \"" + label.text + "\"");
         if (sprite != null && sprite.enabled)
             sb.AppendLine(path + "  sprite " + sprite.spriteName);
-        if (t.GetComponent<UIImageButton>() != null)
+        if (t.GetComponent<UIImageButton>() != null || t.GetComponent<UIButtonMessage>() != null)
             sb.AppendLine(path + "  button");
         if (mj != null)
             return;

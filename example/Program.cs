@@ -39,7 +39,23 @@ public static class Program
         while (true)
         {
             double now = clock.Elapsed.TotalSeconds;
-            // As Unity's console, an exception is logged and the frames go on.
+            string cmd = null;
+            lock (lines)
+                if (lines.Count > 0)
+                    cmd = lines.Dequeue();
+            if (cmd == "quit")
+                break;
+            // As Unity's console, an exception in an input handler or a frame is logged and the
+            // frames go on; input comes before the frame's updates.
+            try
+            {
+                if (cmd != null)
+                    Console.Write(Host.Run(cmd));
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine(e);
+            }
             try
             {
                 Engine.Frame((float)(now - last));
@@ -49,14 +65,6 @@ public static class Program
                 Console.Error.WriteLine(e);
             }
             last = now;
-            string cmd = null;
-            lock (lines)
-                if (lines.Count > 0)
-                    cmd = lines.Dequeue();
-            if (cmd == "quit")
-                break;
-            if (cmd != null)
-                Console.Write(Host.Run(cmd));
             Thread.Sleep(33);
         }
         MessageLogic.Close();

@@ -9,7 +9,7 @@ public static class SceneBuilder
         "这是本局的癞子牌，它可以当作任何牌使用。",
         "摸到花牌会自动补花。",
         "这张癞子牌可以帮你凑成顺子。",
-        "请打出一张条子牌。",
+        "请打出一张风牌。",
         "点击听牌按钮，选择要打出的牌。",
         "把鼠标移到手牌上，可以看到能胡的牌。",
         "对方也听牌了，点击这里查看对方能胡的牌。",
@@ -53,6 +53,26 @@ public static class SceneBuilder
                 a.clip = clip;
         }
         return a;
+    }
+
+    // NGUI's button message: the trigger on the button sends the function name to the target.
+    static void message(Transform button, UIButtonMessage.Trigger trigger, Component target, string function)
+    {
+        UIButtonMessage m = button.gameObject.AddComponent<UIButtonMessage>();
+        m.trigger = trigger;
+        m.target = target.gameObject;
+        m.functionName = function;
+    }
+
+    static void click(Transform button, Component target, string function)
+    {
+        message(button, UIButtonMessage.Trigger.OnClick, target, function);
+    }
+
+    static void hover(Transform button, Component target, string over, string off)
+    {
+        message(button, UIButtonMessage.Trigger.OnMouseOver, target, over);
+        message(button, UIButtonMessage.Trigger.OnMouseOut, target, off);
     }
 
     static Majiang tile(GameObject prefab, Transform parent)
@@ -152,19 +172,29 @@ public static class SceneBuilder
         anim(daojishi.zi.gameObject, "ziAni");
 
         UIMainOper mainOper = add<UIMainOper>("UIMainOper", ui);
-        foreach (string b in new string[] { "btnBegin", "btnReady", "btnLeave", "btnUnAuto" })
-            add<UIImageButton>(b, mainOper.transform);
+        foreach (string b in new string[] { "Begin", "Ready", "Leave", "UnAuto" })
+            click(add<UIImageButton>("btn" + b, mainOper.transform).transform, mainOper, "sm_" + b + "_Click");
 
         UIOperHelper oper = add<UIOperHelper>("UIOperHelper", ui);
         oper.OperBtns = new Transform[8];
         string[] btns = { "btnChi", "btnPeng", "btnGang", "btnHu", "btnBei", "btnTing", "btnGuo", "operSelect" };
         for (int i = 0; i < btns.Length; i++)
             oper.OperBtns[i] = add<UISprite>(btns[i], oper.transform).transform;
+        string[] opers = { "chi", "peng", "gang", "hu", "bei", "ting", "guo" };
+        for (int i = 0; i < opers.Length; i++)
+        {
+            click(oper.OperBtns[i], oper, "sm_" + opers[i] + "_click");
+            if (i < 3 || i == 5)
+                hover(oper.OperBtns[i], oper, "sm_" + opers[i] + "_MouseIn", "sm_Btn_MouseOut");
+        }
         for (int i = 0; i < 12; i++)
             tile(pai, oper.OperBtns[7]).uiEventsEnable = true;
         add<UISprite>("back1", oper.OperBtns[7]);
         add<UISprite>("back2", oper.OperBtns[7]);
         oper.TingpaiBtns = nodes("tingpai", 4, oper.transform);
+        // The ready indicators show the waits while hovered.
+        hover(oper.TingpaiBtns[0], oper, "tingmousein", "tingmouseout");
+        hover(oper.TingpaiBtns[1], oper, "tingmousein", "tingmouseout");
         for (int t = 2; t < 4; t++)
         {
             // Every tile could be a wait when laizi are held.
@@ -181,6 +211,10 @@ public static class SceneBuilder
         HuOpt hu = add<HuOpt>("HuOpt", ui);
         hu.butt = new Transform[] { add<UISprite>("btnHu", hu.transform).transform,
             add<UISprite>("btnBei", hu.transform).transform, add<UISprite>("btnBei2", hu.transform).transform };
+        // btnBei2 shows beside btnHu once no doubling is left, and passes.
+        string[] huClicks = { "sm_hu_click", "sm_bei_click", "sm_guo_click" };
+        for (int i = 0; i < 3; i++)
+            click(hu.butt[i], oper, huClicks[i]);
         hu.Label = new UILabel[5];
         for (int i = 0; i < 5; i++)
             hu.Label[i] = add<UILabel>("Label" + i, hu.transform);
@@ -191,6 +225,8 @@ public static class SceneBuilder
         {
             Transform user = node("user" + i, info.transform);
             user.gameObject.AddComponent<Collider>();
+            hover(user, info, "sm_mousein_user" + i, "sm_mouseout_user" + i);
+            click(user, info, "sm_click_user");
             add<UILabel>("name", user);
             add<UISprite>("back", user);
             Transform frm = node("frm" + i, info.transform);
@@ -211,6 +247,7 @@ public static class SceneBuilder
         UIFrmTeach teach = add<UIFrmTeach>("UIFrmTeach", ui);
         teach.lbShowMessage = add<UILabel>("lbShowMessage", teach.transform);
         teach.btnNext = add<UIImageButton>("btnNext", teach.transform);
+        click(teach.btnNext.transform, teach, "sm_next_click");
         teach.flgCurrSelect = node("flgCurrSelect", teach.transform);
         teach.strTips = teachTips;
 
@@ -260,6 +297,7 @@ public static class SceneBuilder
             add<UILabel>("Label1", fen);
         }
         sf.btnClose = add<UIImageButton>("btnClose", sf.transform).transform;
+        click(sf.btnClose, sf, "sm_close_click");
 
         // The NGUI inventory example.
         GameObject inv = node("Inventory", null).gameObject;

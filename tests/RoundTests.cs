@@ -67,7 +67,7 @@ public class RoundTests
         using (Table t = Seat(new[] { 1, 1, 1, 2, 2, 2, 3, 3, 3, 4, 4, 4, 5, 5 }, new int[0], new[] { 6 }))
         {
             t.Until(() => Shown("UI/UIMainOper/btnBegin"));
-            Host.Run("send UI/UIMainOper sm_Begin_Click");
+            Host.Run("press UI/UIMainOper/btnBegin");
             Assert.False(Shown("UI/UIMainOper/btnBegin"));
             // 3_1 seats both players; notice 2 then sends 4_1, which deals.
             t.Until(() => GameRun.Self.CurrGameState == 2);

@@ -93,3 +93,31 @@ public static class NGUITools
         return min == max ? min : Random.Range(min, max + 1);
     }
 }
+
+// Stand-in for NGUI's button message: on its trigger (a click, the mouse coming over or going
+// out), it sends the function name to the target, with this button as the argument.
+public class UIButtonMessage : MonoBehaviour
+{
+    public enum Trigger
+    {
+        OnClick,
+        OnMouseOver,
+        OnMouseOut,
+    }
+
+    public GameObject target;
+    public string functionName;
+    public Trigger trigger = Trigger.OnClick;
+
+    void OnClick()
+    {
+        if (trigger == Trigger.OnClick)
+            target.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+    }
+
+    void OnHover(bool isOver)
+    {
+        if (trigger == (isOver ? Trigger.OnMouseOver : Trigger.OnMouseOut))
+            target.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+    }
+}
