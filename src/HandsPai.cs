@@ -577,7 +577,11 @@ public class HandsPai : PaiArr
     {
         byte playerindex = 0;
         Majiang maj = FindPai(val, playerindex);
-        // FindPai returns null when no visible tile matches, which makes this call throw.
+        // No visible tile of that value: the tiles were hidden by the operation.
+        if (maj == null)
+        {
+            return;
+        }
         if (change)
         {
             maj.ChangeColor(col_OperPai);

@@ -42,6 +42,8 @@ public class UIFrmTips : MonoBehaviour
             lbTip.text = GameString.cnString.Tp_likai;
         }
 
+        // An earlier tip's timer must not hide this one.
+        StopAllCoroutines();
         if (time > 0)
         {
             StartCoroutine(Hide(time));

@@ -658,8 +658,7 @@ public class UIOperHelper : MonoBehaviour {
             return;
         }
 
-        // The row's y sign records which player is shown: negative for 0, positive for 1.
-        // sishijiance reads it back later.
+        // Player 0's row sits below (negative y), player 1's above.
         if (player == 0)
         {
             TingpaiBtns[player + 2].localPosition = new Vector3(0f, -0.4f, 0);
@@ -763,21 +762,17 @@ public class UIOperHelper : MonoBehaviour {
     }
 
     /// <summary>
-    /// Refreshes the counts on the visible waiting-tile panel. It picks the player from the sign of
-    /// the row's y position.
+    /// Refreshes the counts on each visible waiting-tile row: row 2 is player 0's, row 3 player 1's.
     /// </summary>
     public void sishijiance()
     {
         if (TingpaiBtns[2].gameObject.active)
         {
-            if (TingpaiBtns[2].localPosition.y > 0f)
-            {
-                ShowuiHipau(1, GameRun.Self.Hupai[1]);
-            }
-            else
-            {
-                ShowuiHipau(0, GameRun.Self.Hupai[0]);
-            }
+            ShowuiHipau(0, GameRun.Self.Hupai[0]);
+        }
+        if (TingpaiBtns[3].gameObject.active)
+        {
+            ShowuiHipau(1, GameRun.Self.Hupai[1]);
         }
     }
 }

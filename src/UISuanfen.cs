@@ -132,9 +132,13 @@ public class UISuanfen : PaiArr
         
         // Starts the panel closed so the first ShowSuanfen call plays it open.
         frmAniItween.Play(false);//先关闭窗口
-        // The handler is never removed here, so the event keeps a reference to this panel after it
-        // is destroyed.
+        // The event is static: OnDestroy takes the handler off again.
         MessageLogic.event_Score += MessageLogic_event_Score;
+    }
+
+    void OnDestroy()
+    {
+        MessageLogic.event_Score -= MessageLogic_event_Score;
     }
 
     //------------------回调事件-------------------
@@ -326,7 +330,7 @@ public class UISuanfen : PaiArr
                 }
                 anilb0[i].transform.localScale = new UnityEngine.Vector3(22, 22, 0);
                 anilb1[i].transform.localScale = new UnityEngine.Vector3(22, 22, 0);
-                if (!sf.itemArr.Equals(string.Empty))
+                if (!sf.itemArr[i].name.Equals(string.Empty))
                 {
                     aniItems[i].gameObject.SetActiveRecursively(true);
                     aniItems[i].animation.Play();
@@ -354,7 +358,7 @@ public class UISuanfen : PaiArr
                 anilb1[i + 18].eColor = ewinkaikou;
                 anilb0[i + 18].transform.localScale = new UnityEngine.Vector3(35, 35, 0);
                 anilb1[i + 18].transform.localScale = new UnityEngine.Vector3(35, 35, 0);
-                if (!sf.ani0.Equals(string.Empty))
+                if (!sf.ani0[i].Equals(string.Empty))
                 {
                     aniItems[i + 18].gameObject.SetActiveRecursively(true);
                 }
@@ -500,10 +504,14 @@ public class UISuanfen : PaiArr
 
         int currlen = len0 - 1;
 
-        // With equal start and end the loop still waits out the time but never writes the label.
+        // With equal start and end the label shows the end value at once, with no animation.
         if (num1 != num2)       //数字相同的的时候不用动画
         {
             bPlayer = true;
+        }
+        else
+        {
+            lable.text = lable_bstr + endNum.ToString();
         }
         float passTime = 0;     //当前时间
 

@@ -155,12 +155,12 @@ public class UIUserInfo : MonoBehaviour
     void sm_mouseout_user2() { HideFrm(2); }
     void sm_mouseout_user3() { HideFrm(3); }
     /// <summary>
-    /// Toggles every frame, using frame 0 as the state flag. It opens only the seats whose collider
+    /// Toggles every frame: an open frame closes them all. It opens only the seats whose collider
     /// is enabled, which means the seats shown by ShowUserInfo.
     /// </summary>
     void sm_click_user()
     {
-        if (frm[0].gameObject.active)
+        if (frm[0].gameObject.active || frm[1].gameObject.active)
         {
             for (byte idx = 0; idx < 2; idx++)
             {

@@ -155,6 +155,8 @@ public class RoundTests
             // The strip lists CHI_L, CHI_M, CHI_R: the fourth tile picks 12-13-14.
             Host.Run("press " + Oper + "/operSelect/mj[3]");
             t.Until(() => Tiles("GameRun/CpgPai0").Count == 3);
+            // The picked tile's hover-out, after the chi hid 12 and 14, finds nothing to restore.
+            GameRun.Self.playerHandsPai.FindOperPaiChangecol(12, PaiOper.OPER_CHI_M, false);
             Discard(t, 2);
             t.Until(() => Shown(Oper + "/btnPeng"));
             Host.Run("send " + Oper + " sm_peng_click");

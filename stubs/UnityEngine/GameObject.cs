@@ -115,6 +115,10 @@ namespace UnityEngine
             {
                 c.destroyed = true;
                 Engine.StopCoroutines(c as MonoBehaviour);
+                if (c is MonoBehaviour)
+                {
+                    Engine.Call((MonoBehaviour)c, "OnDestroy");
+                }
             }
         }
 
