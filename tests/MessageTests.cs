@@ -1,4 +1,4 @@
-// Issue 6: the frames and fields of the messages, each message's fields reaching its call, the win question, the round rules.
+// The frames and fields of the messages, each message's fields reaching its call, the win question, the round rules.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

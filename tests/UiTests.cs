@@ -1,4 +1,4 @@
-// Issue 7: the table's chat, panels, tutorial, sounds, effects and marks, and the rules they rest on.
+// The table's chat, panels, tutorial, sounds, effects and marks, and the rules they rest on.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
