@@ -156,15 +156,15 @@ public class GameRun : MonoBehaviour {
         {
             if (TingpaiClick)
             {
-                bool flg = false;
+                bool isTingTile = false;
                 foreach (byte tp in tingpai)
                 {
                     if (mj.PaiVal == tp)
                     {
-                        flg = true;
+                        isTingTile = true;
                     }
                 }
-                if (flg)
+                if (isTingTile)
                 {
                     // ChaHu is set on the first click in the else branch below, so a ready
                     // declaration always takes two clicks on the same tile.
