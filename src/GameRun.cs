@@ -174,9 +174,9 @@ public class GameRun : MonoBehaviour {
                         // Hover highlights must be cleared before the tile leaves the hand.
                         // Otherwise recoloured tiles would keep the same-tile colour after the
                         // discard.
-                        foreach (Majiang item1 in this.bianse)
+                        foreach (Majiang tile in this.bianse)
                         {
-                            item1.ReColor();
+                            tile.ReColor();
 
                         }
                         this.bianse.Clear();
@@ -212,9 +212,9 @@ public class GameRun : MonoBehaviour {
                 {
                     playerHandsPai.tingpai(0, false);
                     GameMsg.Self.SendMsg_4_21(PaiOper.OPER_CHUPAI, mj.PaiVal);
-                    foreach (Majiang item1 in this.bianse)
+                    foreach (Majiang tile in this.bianse)
                     {
-                        item1.ReColor();
+                        tile.ReColor();
 
                     }
                     this.bianse.Clear();
@@ -232,9 +232,9 @@ public class GameRun : MonoBehaviour {
             else
             {
                 GameMsg.Self.SendMsg_4_21(PaiOper.OPER_CHUPAI, mj.PaiVal);
-                foreach (Majiang item1 in this.bianse)
+                foreach (Majiang tile in this.bianse)
                 {
-                    item1.ReColor();
+                    tile.ReColor();
 
                 }
                 this.bianse.Clear();
@@ -269,9 +269,9 @@ public class GameRun : MonoBehaviour {
             playerHandsPai.tingpai(0, false);
         }
         Majiang_paiClick(playerHandsPai.GetMyHandRandomPai());
-        foreach (Majiang item1 in this.bianse)
+        foreach (Majiang tile in this.bianse)
         {
-            item1.ReColor();
+            tile.ReColor();
 
         }
         this.bianse.Clear();
@@ -282,9 +282,9 @@ public class GameRun : MonoBehaviour {
         playerDachupai.FindPaiChangecol(bianse, mj.PaiVal);
         playerCpgPai.FindPaiChangecol(bianse, mj.PaiVal);
         playerDeskPai.FindPaiChangecol(bianse, mj.PaiVal);
-        foreach (Majiang item1 in this.bianse)
+        foreach (Majiang tile in this.bianse)
         {
-            item1.ChangeColor(PaiArr.col_SamePai);
+            tile.ChangeColor(PaiArr.col_SamePai);
 
         }
         SoundHelper.Self.PlaySound("mouseIn", SoundType.majiangSound);
@@ -293,9 +293,9 @@ public class GameRun : MonoBehaviour {
     void Majiang_paiMouseOut(Majiang mj)
     {
         mj.ISelected = false;
-        foreach (Majiang item1 in this.bianse)
+        foreach (Majiang tile in this.bianse)
         {
-            item1.ReColor();
+            tile.ReColor();
 
         }
         this.bianse.Clear();
@@ -598,9 +598,9 @@ public class GameRun : MonoBehaviour {
 
                  break;
             case PaiOper.OPER_ZHAHU:
-                foreach (Majiang item1 in this.bianse)
+                foreach (Majiang tile in this.bianse)
                 {
-                    item1.ReColor();
+                    tile.ReColor();
 
                 }
                 this.bianse.Clear();
@@ -896,9 +896,9 @@ public class GameRun : MonoBehaviour {
                 item.To3D = true;
             }
         }
-        foreach (Majiang item1 in bianse)
+        foreach (Majiang tile in bianse)
         {
-            item1.ReColor();
+            tile.ReColor();
         }
         playerHandsPai.Setroundtrun(false, false);
         EffectHelper.Self.ShowEffect(EffectNameIndex.Huang, this.gameObject.transform, 5);
