@@ -307,12 +307,12 @@ public class GameRun : MonoBehaviour {
     /// </summary>
     public  int hupaisy(byte playindex,byte val)
     {
-        List<Majiang> bianse1 = new List<Majiang>();
-        playerHandsPai.FindPaiChangecol(playindex, bianse1, val);
-        playerDachupai.FindPaiChangecol(bianse1, val);
-        playerCpgPai.FindPaiChangecol(bianse1, val);
-        playerDeskPai.FindPaiChangecol(bianse1, val);
-        return 4 - bianse1.Count;
+        List<Majiang> seen = new List<Majiang>();
+        playerHandsPai.FindPaiChangecol(playindex, seen, val);
+        playerDachupai.FindPaiChangecol(seen, val);
+        playerCpgPai.FindPaiChangecol(seen, val);
+        playerDeskPai.FindPaiChangecol(seen, val);
+        return 4 - seen.Count;
     }
     public void G_Init()
     {
