@@ -701,7 +701,7 @@ public class GameRun : MonoBehaviour {
             {
                 PaiOper op = (PaiOper)dachuArr[pidx][0];
                 byte ridx = siteplayerindex[dachuArr[pidx][1]];
-                byte ridx1 = 0;
+                byte owneridx = 0;
                 byte pai = dachuArr[pidx][2];
                 switch (op)
                 {
@@ -709,7 +709,7 @@ public class GameRun : MonoBehaviour {
                         dachupai[ridx].Add(pai);
                         break;
                     // A chi or peng uses the next two log entries. The meld belongs to the seat of
-                    // the entry right after it (ridx1), not to the seat that discarded the tile.
+                    // the entry right after it (owneridx), not to the seat that discarded the tile.
                     // The lowest of the three tile values is stored, because the meld is drawn
                     // from its smallest tile. For example, a chi of 5, 3, 4 is stored as 3.
                     case PaiOper.OPER_CHI_L:
@@ -718,7 +718,7 @@ public class GameRun : MonoBehaviour {
                     case PaiOper.OPER_PENG:
                         // This reads pidx+1 and pidx+2 without a bounds check, so the log must
                         // always hold both companion entries after a chi or peng.
-                        ridx1 = siteplayerindex[dachuArr[pidx + 1][1]];
+                        owneridx = siteplayerindex[dachuArr[pidx + 1][1]];
                         byte minpai = pai; 
                         dachuArr[pidx+1][0] = 0;
                         if (dachuArr[pidx + 1][2] < minpai)
@@ -727,16 +727,16 @@ public class GameRun : MonoBehaviour {
                         if (dachuArr[pidx + 2][2] < minpai)
                             minpai = dachuArr[pidx + 2][2];
 
-                        cpgpai[ridx1].Add(minpai);
-                        cpgoper[ridx1].Add(op);
+                        cpgpai[owneridx].Add(minpai);
+                        cpgoper[owneridx].Add(op);
                         break;
                     // A open gang consumes the next three entries. The owner is taken from the
                     // first follower, as with a chi or peng. Each gang adds one to buhuacount, the
                     // count of extra tiles drawn from the wall.
                     case PaiOper.OPER_MGANG:
-                        ridx1 = siteplayerindex[dachuArr[pidx + 1][1]];
-                        cpgpai[ridx1].Add(pai);
-                        cpgoper[ridx1].Add(op);
+                        owneridx = siteplayerindex[dachuArr[pidx + 1][1]];
+                        cpgpai[owneridx].Add(pai);
+                        cpgoper[owneridx].Add(op);
                         dachuArr[pidx + 1][0] = 0;
                         dachuArr[pidx + 2][0] = 0;
                         dachuArr[pidx + 3][0] = 0;
