@@ -975,14 +975,14 @@ public class GameRun : MonoBehaviour {
     /// After each replacement draw, the local player checks for another flower. It reports one if
     /// found, or reports 2 to end the replacement chain.
     /// </summary>
-    IEnumerator playBuhuaAnim(byte palyeridx, byte pai)
+    IEnumerator playBuhuaAnim(byte playeridx, byte pai)
     {
         playerDeskPai.Fapai(1, false);
         playerDeskPai.UpdateLaiziPos(true);
-        playerHandsPai.Qipai(palyeridx, PaiOper.OPER_BUHUA, pai);
+        playerHandsPai.Qipai(playeridx, PaiOper.OPER_BUHUA, pai);
         yield return new WaitForSeconds(0.5f);
-        playerHandsPai.SortHandsPai(palyeridx, false);
-        if (palyeridx == 0)
+        playerHandsPai.SortHandsPai(playeridx, false);
+        if (playeridx == 0)
         {
             byte val = this.mjHelper.checkBuhua();
             byte opt = 1;
@@ -1006,7 +1006,7 @@ public class GameRun : MonoBehaviour {
     /// last wall tile. The hand stays disabled until the replacement arrives, so no flower can be
     /// discarded.
     /// </summary>
-    IEnumerator playQipaiAni(byte palyeridx, PaiOper oper, byte pai)
+    IEnumerator playQipaiAni(byte playeridx, PaiOper oper, byte pai)
     {
         UIOperHelper.Self.Hide();
         playerDachupai.Mid2Desk();
@@ -1014,17 +1014,17 @@ public class GameRun : MonoBehaviour {
         if (oper == PaiOper.OPER_ZIMO)
         {
             playerDeskPai.Fapai(1,true);
-            playerHandsPai.Qipai(palyeridx, oper, pai);
+            playerHandsPai.Qipai(playeridx, oper, pai);
         }
         else if (oper == PaiOper.OPER_HAIDILAO)
         {
             playerDeskPai.Fapai(1,true);
-            playerHandsPai.Qipai(palyeridx, oper, pai);
+            playerHandsPai.Qipai(playeridx, oper, pai);
             flgHaidilaoqian = true;
         }
         else if (oper == PaiOper.OPER_MGANG || oper == PaiOper.OPER_BGANG || oper == PaiOper.OPER_AGANG ||  oper == PaiOper.OPER_PIZI || oper == PaiOper.OPER_LAIZIG || oper == PaiOper.OPER_BUHUA)
         {
-            if (palyeridx == 0)
+            if (playeridx == 0)
             {
                 for (int i = 0; i < this.playerHandsPai.MyPaiArr.Count; i++)
                 {
@@ -1033,11 +1033,11 @@ public class GameRun : MonoBehaviour {
             }
             playerDeskPai.Fapai(1,false);
             playerDeskPai.UpdateLaiziPos(true);
-            playerHandsPai.SortHandsPai(palyeridx, false);
-            playerHandsPai.Qipai(palyeridx, oper, pai);
+            playerHandsPai.SortHandsPai(playeridx, false);
+            playerHandsPai.Qipai(playeridx, oper, pai);
         }
         
-        if (palyeridx == 0)
+        if (playeridx == 0)
         {
            
             byte buhuapai = mjHelper.checkBuhua();
