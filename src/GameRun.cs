@@ -32,7 +32,7 @@ public class GameRun : MonoBehaviour {
      byte huplay = 10;
      byte hupaival = 0;
 
-     bool Qihuanshound = false;
+     bool Qihuansound = false;
 
      bool flgHaidilaoqian = false;
      public bool playerjbci { get { if (playjbci < Jbcishu) return true; else return false; } }
@@ -328,7 +328,7 @@ public class GameRun : MonoBehaviour {
         this.CaifuPower = 1;
         playjbci = 0;
         huplay = 10;
-        Qihuanshound = false;
+        Qihuansound = false;
         flgHaidilaoqian = false;
         flgTingpaiqian0 = false;
         flgTingpaiqian1 = false;
@@ -562,10 +562,10 @@ public class GameRun : MonoBehaviour {
                     StartCoroutine(playDapaiAni(playerIndex, pai));
 
                 }
-                if (!Qihuanshound)
+                if (!Qihuansound)
                 {
                     StartCoroutine(QiehuanbackSound());
-                    Qihuanshound = true;
+                    Qihuansound = true;
                 }
                 UIeffectHelper.solf.Show_TingP(playerIndex);
                 break;
