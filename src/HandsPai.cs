@@ -11,7 +11,7 @@ public class HandsPai : PaiArr
     const int cnPaiNum = 14;
 
     public bool flgTingpaiqian = false;
-    List<Majiang>[] AllPai = new List<Majiang>[2];
+    List<Majiang>[] AllPai = new List<Majiang>[cnPlayerNum];
     Vector3[] allPaiPos = new Vector3[cnPaiNum];
 
     public HandsPai()
@@ -69,13 +69,13 @@ public class HandsPai : PaiArr
     // Use this for initialization
     void Start()
     {
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < cnPlayerNum; i++)
         {
             AllPai[i] = new List<Majiang>();
         }
         InitAllPos();
         //生成公共的14个牌
-        for (int j = 0; j < 2; j++)
+        for (int j = 0; j < cnPlayerNum; j++)
         {
             for (int i = 0; i < cnPaiNum; i++)
             {
@@ -128,7 +128,7 @@ public class HandsPai : PaiArr
 
     public void Init()
     {
-        for (int j = 0; j < 2; j++)
+        for (int j = 0; j < cnPlayerNum; j++)
         {
             for (int i = 0; i < cnPaiNum; i++)
             {
@@ -878,7 +878,7 @@ public class HandsPai : PaiArr
     }
     public void PlayDaoPaiAnim(byte player)
     {
-        for (byte i = 0; i < 2; i++)
+        for (byte i = 0; i < cnPlayerNum; i++)
         {
             if (i != player)
             {
@@ -909,7 +909,7 @@ public class HandsPai : PaiArr
         if (lastpai != 0)
             mypai.Remove(lastpai);
         // Only player 1 is restored here; hands[i] gives how many of its tiles to show.
-        for (byte i = 1; i < 2; i++)
+        for (byte i = 1; i < cnPlayerNum; i++)
         {
             for (byte j = 0; j < hands[i]; j++)
             {
@@ -945,7 +945,7 @@ public class HandsPai : PaiArr
     #region 所有的牌背景颜色设置
     public void SetBackColor(int index)
     {
-        for (byte i = 0; i < 2; i++)
+        for (byte i = 0; i < cnPlayerNum; i++)
         {
             foreach (Majiang maj in AllPai[i])
             {
@@ -1056,8 +1056,8 @@ public class HandsPai : PaiArr
 
     public List<byte>[] Getplayhandpai()
     {
-        List<byte>[] PlayerHandpai = new List<byte>[2];
-        for (int i = 0; i < 2; i++)
+        List<byte>[] PlayerHandpai = new List<byte>[cnPlayerNum];
+        for (int i = 0; i < cnPlayerNum; i++)
         {
             PlayerHandpai[i] = new List<byte>();
             foreach (Majiang maj in AllPai[i])
