@@ -79,10 +79,10 @@ public class HandsPai : PaiArr
         {
             for (int i = 0; i < cnPaiNum; i++)
             {
-                GameObject obj = (GameObject)Instantiate(PrefPai);
-                obj.transform.parent = KeyPoint[j];
+                GameObject paiObj = (GameObject)Instantiate(PrefPai);
+                paiObj.transform.parent = KeyPoint[j];
                 //公共牌的位置偏移
-                Majiang maj = obj.GetComponent<Majiang>();
+                Majiang maj = paiObj.GetComponent<Majiang>();
                 maj.transform.localPosition = allPaiPos[i];
                 maj.transform.localRotation = Quaternion.identity;
                 maj.LocalPos = allPaiPos[i];
@@ -227,9 +227,9 @@ public class HandsPai : PaiArr
         {
             startIdx = 0;
         }
-        foreach (byte cc in paiArr)
+        foreach (byte val in paiArr)
         {
-            AllPai[playerIndex][startIdx++].PaiVal = cc;
+            AllPai[playerIndex][startIdx++].PaiVal = val;
         }
     }
     #endregion
@@ -542,13 +542,13 @@ public class HandsPai : PaiArr
     /// </summary>
     public void butting_mousein(List<byte> tingpai)
     {
-        foreach (Majiang maj1 in MyPaiArr)
+        foreach (Majiang maj in MyPaiArr)
         {
-            foreach (byte va in tingpai)
+            foreach (byte tingVal in tingpai)
             {
-                if (maj1.PaiVal == va)
+                if (maj.PaiVal == tingVal)
                 {
-                    maj1.ChangeColor(col_OperPai);
+                    maj.ChangeColor(col_OperPai);
                 }
             }
         }
@@ -671,36 +671,36 @@ public class HandsPai : PaiArr
     {
         if (AllPai[playerIndex][0].Visible)
         {
-            Majiang tmp = AllPai[playerIndex][0];
+            Majiang drawnPai = AllPai[playerIndex][0];
             if (!flgTingpaiqian)
             {
                 List<byte> destpos = GetHandsPaiIndex(playerIndex);
                 int rnd = Random.Range(0, 100) % destpos.Count;
                 // Places the drawn tile among the visible tiles, which sit at the end of the array
-                // after sorting: with 10 visible tiles, tmpidx falls in 4..13.
-                int tmpidx = cnPaiNum - destpos.Count + rnd;
+                // after sorting: with 10 visible tiles, targetIdx falls in 4..13.
+                int targetIdx = cnPaiNum - destpos.Count + rnd;
                 // Insert before RemoveAt(0): the insert index is computed for the array that still
                 // holds the drawn tile at slot 0, and removing it afterwards shifts everything
                 // left by one.
-                AllPai[playerIndex].Insert(tmpidx, tmp);
+                AllPai[playerIndex].Insert(targetIdx, drawnPai);
                 AllPai[playerIndex].RemoveAt(0);
                 BubbleSort(playerIndex);
                 // ClampForever keeps the lifted pose while the tile slides; it is played backwards
                 // from the end at the close to lower it again.
-                tmp.animation["mjMoveToAni"].wrapMode = WrapMode.ClampForever;
-                tmp.animation["mjMoveToAni"].speed = 1.5f;
-                tmp.animation.Play("mjMoveToAni");
+                drawnPai.animation["mjMoveToAni"].wrapMode = WrapMode.ClampForever;
+                drawnPai.animation["mjMoveToAni"].speed = 1.5f;
+                drawnPai.animation.Play("mjMoveToAni");
                 yield return new WaitForSeconds(0.1f);
-                tmp.MoveTo(allPaiPos[tmpidx], 0.3f);
+                drawnPai.MoveTo(allPaiPos[targetIdx], 0.3f);
             }
             else
             {
                 BubbleSort(playerIndex);
-                tmp.animation["mjMoveToAni"].wrapMode = WrapMode.ClampForever;
-                tmp.animation["mjMoveToAni"].speed = 1.5f;
-                tmp.animation.Play("mjMoveToAni");
+                drawnPai.animation["mjMoveToAni"].wrapMode = WrapMode.ClampForever;
+                drawnPai.animation["mjMoveToAni"].speed = 1.5f;
+                drawnPai.animation.Play("mjMoveToAni");
                 yield return new WaitForSeconds(0.1f);
-                tmp.MoveTo(allPaiPos[tmp.PaiXuhao], 0.3f);
+                drawnPai.MoveTo(allPaiPos[drawnPai.PaiXuhao], 0.3f);
             }
             yield return new WaitForSeconds(0.3f);
             for (int i = 0; i < cnPaiNum; i++)
@@ -708,10 +708,10 @@ public class HandsPai : PaiArr
                 AllPai[playerIndex][i].MoveTo(allPaiPos[i], 0.1f);
             }
             yield return new WaitForSeconds(0.1f);
-            tmp.animation["mjMoveToAni"].wrapMode = WrapMode.Default;
-            tmp.animation["mjMoveToAni"].speed = -1.5f;
-            tmp.animation["mjMoveToAni"].normalizedTime = 1f;
-            tmp.animation.Play("mjMoveToAni");
+            drawnPai.animation["mjMoveToAni"].wrapMode = WrapMode.Default;
+            drawnPai.animation["mjMoveToAni"].speed = -1.5f;
+            drawnPai.animation["mjMoveToAni"].normalizedTime = 1f;
+            drawnPai.animation.Play("mjMoveToAni");
         }
         else
         {
@@ -767,9 +767,9 @@ public class HandsPai : PaiArr
             }
         }
         byte tmpIndex = 0;
-        foreach (Majiang pp in AllPai[playerIndex])
+        foreach (Majiang maj in AllPai[playerIndex])
         {
-            pp.PaiXuhao = tmpIndex++;
+            maj.PaiXuhao = tmpIndex++;
         }
     }
     #endregion
@@ -936,9 +936,9 @@ public class HandsPai : PaiArr
 
     void ReConncetEnable()
     {
-        foreach (Majiang maj1 in AllPai[0])
+        foreach (Majiang maj in AllPai[0])
         {
-            maj1.EventsEnable = true;
+            maj.EventsEnable = true;
         }
     }
     #endregion
@@ -961,24 +961,24 @@ public class HandsPai : PaiArr
     /// </summary>
     public void Tingpaiclick(List<byte> tingpai)
     {
-        foreach (Majiang maj1 in MyPaiArr)
+        foreach (Majiang maj in MyPaiArr)
         {
             // Tiles not listed in tingpai get the highlight colour; the listed ones are restored.
-            bool val = true;
-            foreach (byte va in tingpai)
+            bool notListed = true;
+            foreach (byte tingVal in tingpai)
             {
-                if (maj1.PaiVal == va)
+                if (maj.PaiVal == tingVal)
                 {
-                    val = false;
+                    notListed = false;
                 }
             }
-            if (val)
+            if (notListed)
             {
-                maj1.ChangeColor(col_TingPai);
+                maj.ChangeColor(col_TingPai);
             }
             else
             {
-                maj1.ReColor();
+                maj.ReColor();
             }
         }
     }
@@ -1040,15 +1040,15 @@ public class HandsPai : PaiArr
 
     public void allpai3d()
     {
-        foreach (List<Majiang> Majs in AllPai)
+        foreach (List<Majiang> hand in AllPai)
         {
-            foreach (Majiang maj1 in Majs)
+            foreach (Majiang maj in hand)
             {
-                if (maj1.Visible)
+                if (maj.Visible)
                 {
-                    maj1.ReColor();
-                    maj1.EventsEnable = false;
-                    maj1.To3D = true;
+                    maj.ReColor();
+                    maj.EventsEnable = false;
+                    maj.To3D = true;
                 }
             }
         }
@@ -1072,11 +1072,11 @@ public class HandsPai : PaiArr
 
     public void CloseChuah()
     {
-        foreach (List<Majiang> maj in AllPai)
+        foreach (List<Majiang> hand in AllPai)
         {
-            foreach (Majiang ma in maj)
+            foreach (Majiang maj in hand)
             {
-                ma.ChaHu = false;
+                maj.ChaHu = false;
             }
         }
     }
