@@ -219,7 +219,6 @@ public class HandsPai : PaiArr
     #region 设置玩家手牌
     public void SetPlayerHandsPai(byte playerIndex, List<byte> paiArr)
     {
-        int cnCount = paiArr.Count;
         int startIdx = 1;
         // A full 14-tile list fills from slot 0; shorter lists leave slot 0 free for the drawn
         // tile. A list longer than 13 but not 14 overruns the array.
@@ -575,8 +574,7 @@ public class HandsPai : PaiArr
 
     public void FindpaiChangecol(byte val, bool change)
     {
-        byte playerindex = 0;
-        Majiang maj = FindPai(val, playerindex);
+        Majiang maj = FindPai(val, 0);
         // No visible tile of that value: the tiles were hidden by the operation.
         if (maj == null)
         {
@@ -657,8 +655,7 @@ public class HandsPai : PaiArr
             // the extra tile, as for a draw.
             if (GetHandsPaiIndex(playerIndex).Count % 3 == 2)
             {
-                Majiang tmp = AllPai[playerIndex][cnPaiNum - 1];
-                AllPai[playerIndex].Insert(0, tmp);
+                AllPai[playerIndex].Insert(0, AllPai[playerIndex][cnPaiNum - 1]);
                 AllPai[playerIndex].RemoveAt(AllPai[playerIndex].Count - 1);
             }
             for (int i = 0; i < cnPaiNum; i++)
