@@ -928,10 +928,10 @@ public class HandsPai : PaiArr
             AllPai[0][0].To2D = true;
             setLaiziFlgToPai(AllPai[0][0]);
         }
-        ReConncetEnable();
+        ReConnectEnable();
     }
 
-    void ReConncetEnable()
+    void ReConnectEnable()
     {
         foreach (Majiang maj in AllPai[0])
         {
