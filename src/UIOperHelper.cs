@@ -132,47 +132,47 @@ public class UIOperHelper : MonoBehaviour {
     }
 
     /// <summary>
-    /// Builds the action-button row. Slots in arr are 0 chow, 1 pung, 2 kong, 3 win, 4 the
+    /// Builds the action-button row. Slots in showBtn are 0 chow, 1 pung, 2 kong, 3 win, 4 the
     /// OPER_JIABEI button, 5 ready hand, 6 pass. Any option at all turns on pass (slot 6).
     /// </summary>
     public void ShowOper(List<OPERRet> ret) 
 	{
-        bool[] arr = new bool[7];
+        bool[] showBtn = new bool[7];
 		if (ret.Count > 0)
         {
             SoundHelper.Self.PlaySound("btnChi", SoundType.uiSound);
 
-		    arr[6] = true;
-            foreach (OPERRet i in ret)
+		    showBtn[6] = true;
+            foreach (OPERRet op in ret)
             {
-                switch (i.Oper)
+                switch (op.Oper)
                 {
                     case PaiOper.OPER_CHI_L:
                     case PaiOper.OPER_CHI_M:
                     case PaiOper.OPER_CHI_R:
-                        arr[0] = true;
+                        showBtn[0] = true;
                         break;
                     case PaiOper.OPER_PENG:
-                        arr[1] = true;
+                        showBtn[1] = true;
                         break;
                     case PaiOper.OPER_MGANG:
                     case PaiOper.OPER_BGANG:
                     case PaiOper.OPER_AGANG:
                     case PaiOper.OPER_PIZI:
                     case PaiOper.OPER_LAIZIG:
-                        arr[2] = true;
+                        showBtn[2] = true;
                         break;
                     case PaiOper.OPER_BUHUA:
                         break;
                     case PaiOper.OPER_TING:
-                        arr[5] = true;
+                        showBtn[5] = true;
                         break;
                     case PaiOper.OPER_JIABEI:
                         break;
                     case PaiOper.OPER_HU:
                         SoundHelper.Self.PlaySound("btnHu", SoundType.uiSound);
-                        arr[3] = true;
-                        arr[4] = true;
+                        showBtn[3] = true;
+                        showBtn[4] = true;
                         break;
                     default:
                         break;
@@ -180,7 +180,7 @@ public class UIOperHelper : MonoBehaviour {
             }
             // When a win is offered, the row here is skipped and HuOpt shows the win choice. The
             // extra choice is offered only for playerjbci or teaching mode.
-            if (arr[3])
+            if (showBtn[3])
             {
                 if (GameRun.Self.playerjbci || GameRun.Self.TeachState)
                 {
@@ -198,7 +198,7 @@ public class UIOperHelper : MonoBehaviour {
 		        // chow at -160.
 		        for (int i = 6, j = 0; i > -1; --i) 
 		        {
-			        if (arr[i]) 
+			        if (showBtn[i]) 
 			        {
 				        OperBtns[i].localPosition = Offset * j++;
 				        OperBtns[i].gameObject.SetActiveRecursively(true);
@@ -319,7 +319,7 @@ public class UIOperHelper : MonoBehaviour {
 
         List<OPERRet> currOper = MJHelper.CurrOper;
 
-    	bool flgplayezahuai = false;
+    	bool flgPlayZhahuAni = false;
 
         if (currOper.Count > 0)
         {
@@ -332,7 +332,7 @@ public class UIOperHelper : MonoBehaviour {
                     }else{
 						zhaHuAni.gameObject.SetActiveRecursively(true);
 						StartCoroutine(playZhahuAni());
-						flgplayezahuai = true;
+						flgPlayZhahuAni = true;
                     }
                     break;
                 }
@@ -345,7 +345,7 @@ public class UIOperHelper : MonoBehaviour {
 		// In the special-win mode, only the win is played here. The last CurrOper entry is removed
 		// as the handled win, and any remaining options are shown again. If none are left, pass is
 		// sent when this offer requires it.
-		if (flgplayezahuai) {
+		if (flgPlayZhahuAni) {
 			//当是炸胡模式，就先只发胡，不发其他
 			int endidx = currOper.Count-1;
 			currOper.RemoveAt(endidx);
@@ -542,8 +542,8 @@ public class UIOperHelper : MonoBehaviour {
     //显示吃牌组合
     void ShowOperSelect(List<int> idxs, bool isChi)
     {
-        float wider = 45f;
-        float add = 5f;
+        float tileWidth = 45f;
+        float gap = 5f;
         // Hides the chow, pung and kong buttons (slots 0 to 2) while the combination strip
         // replaces them.
         for (int i = 0; i < 3; OperBtns[i++].gameObject.SetActiveRecursively(false)) ;
@@ -565,9 +565,9 @@ public class UIOperHelper : MonoBehaviour {
                 {
                     operPaiArr[opInx].transform.localPosition = new Vector3(beginPos, 0, 0);
                     operPaiArr[opInx--].Visible = true;
-                    beginPos -= wider;
+                    beginPos -= tileWidth;
                 }//end for
-                beginPos -= add;
+                beginPos -= gap;
             }//end for 
             for (int i = 0; i < idxs.Count; ++i)
             {
@@ -589,7 +589,7 @@ public class UIOperHelper : MonoBehaviour {
             {
                 operPaiArr[opInx].transform.localPosition = new Vector3(beginPos, 0, 0);
                 operPaiArr[opInx--].Visible = true;
-                beginPos -= (wider + add);
+                beginPos -= (tileWidth + gap);
             }//end for 
             for (int i = 0; i < idxs.Count; ++i)
             {
@@ -632,10 +632,10 @@ public class UIOperHelper : MonoBehaviour {
         while (passTime < exptime)
         {
             passTime = Time.time - beginTime;
-			float tmpval = passTime/exptime;
-            zhaHuAni.transform.localPosition = Vector3.Lerp(begpos, endpos, tmpval);
-            zhaHuAni.bColor = Color.Lerp(bcol, ecol, tmpval);
-            zhaHuAni.eColor = Color.Lerp(bcol2, ecol2, tmpval);
+			float progress = passTime/exptime;
+            zhaHuAni.transform.localPosition = Vector3.Lerp(begpos, endpos, progress);
+            zhaHuAni.bColor = Color.Lerp(bcol, ecol, progress);
+            zhaHuAni.eColor = Color.Lerp(bcol2, ecol2, progress);
             yield return 3;
         }
         zhaHuAni.gameObject.SetActiveRecursively(false);
@@ -647,8 +647,8 @@ public class UIOperHelper : MonoBehaviour {
     /// </summary>
     public void ShowuiHipau(byte player, List<byte> hupai)
     {
-        float wider = 45f;
-        float add = 5f;
+        float tileWidth = 45f;
+        float gap = 5f;
         float beginPos = 0;
         int power = hupai.Count;
         int opInx = hupai.Count - 1;
@@ -669,13 +669,13 @@ public class UIOperHelper : MonoBehaviour {
         }
 
 
-        float[] idxs = new float[power];
+        float[] posX = new float[power];
         // Centres the tiles around x 0, 50 apart. For three tiles avr is 50, giving x -50, 0 and
         // 50.
-        float avr = (opInx * (wider + add)) / 2;
+        float avr = (opInx * (tileWidth + gap)) / 2;
         for (int i = 0; i < hupai.Count; i++)
         {
-            idxs[i] = i * (wider + add) - avr;
+            posX[i] = i * (tileWidth + gap) - avr;
         }
 
         beginPos = -40.0f;
@@ -684,13 +684,13 @@ public class UIOperHelper : MonoBehaviour {
         // count.
         for (int i = 0; i < hupai.Count; ++i)
         {
-            uiHupaiPaiArr[player][opInx].transform.localPosition = new Vector3(idxs[i], 0, 0);
-            hupaizshu[player][opInx].transform.localPosition = new Vector3(idxs[i], -30, -20);
+            uiHupaiPaiArr[player][opInx].transform.localPosition = new Vector3(posX[i], 0, 0);
+            hupaizshu[player][opInx].transform.localPosition = new Vector3(posX[i], -30, -20);
             hupaizshu[player][opInx].text = GameRun.Self.hupaisy(player, hupai[i]).ToString(); 
             hupaizshu[player][opInx].transform.gameObject.active = true;
             uiHupaiPaiArr[player][opInx].PaiVal = hupai[i];
             uiHupaiPaiArr[player][opInx--].Visible = true;
-            beginPos -= (wider + add);
+            beginPos -= (tileWidth + gap);
         }
 
         TingpaiBtns[player + 2].gameObject.active = true;
@@ -714,8 +714,8 @@ public class UIOperHelper : MonoBehaviour {
 
     public void YingchanTing()
     {
-		foreach (Transform i in TingpaiBtns) {
-			i.gameObject.SetActiveRecursively(false);
+		foreach (Transform btn in TingpaiBtns) {
+			btn.gameObject.SetActiveRecursively(false);
 		}
     }
 	
