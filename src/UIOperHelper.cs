@@ -650,7 +650,6 @@ public class UIOperHelper : MonoBehaviour {
         float tileWidth = 45f;
         float gap = 5f;
         float beginPos = 0;
-        int power = hupai.Count;
         int opInx = hupai.Count - 1;
 
         if (hupai.Count == 0)
@@ -669,7 +668,7 @@ public class UIOperHelper : MonoBehaviour {
         }
 
 
-        float[] posX = new float[power];
+        float[] posX = new float[hupai.Count];
         // Centres the tiles around x 0, 50 apart. For three tiles avr is 50, giving x -50, 0 and
         // 50.
         float avr = (opInx * (tileWidth + gap)) / 2;
