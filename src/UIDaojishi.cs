@@ -85,18 +85,18 @@ public class UIDaojishi : MonoBehaviour
     IEnumerator playAni(byte oper)
     {
         float begTime = Time.time;
-        float deltTime=0;
-        float smoothval=0;
+        float elapsed=0;
+        float progress=0;
         int lastTime=0;
         // Hide clears flgAni, which ends the loop early and skips the timeout action.
-        while (deltTime < getExpAnitime()&&flgAni)
+        while (elapsed < getExpAnitime()&&flgAni)
         {
-            deltTime = Time.time - begTime;
-            smoothval = deltTime / ExpAniTime;
+            elapsed = Time.time - begTime;
+            progress = elapsed / ExpAniTime;
             // Rounded up for display: 3.2 seconds left shows 4. The number and sound play only
             // below 6 and once per change.
-            int leftTime = (int)(ExpAniTime - deltTime + 1f);
-            cover.fillAmount = smoothval;
+            int leftTime = (int)(ExpAniTime - elapsed + 1f);
+            cover.fillAmount = progress;
             if (leftTime < 6)
             {
                 if (leftTime != lastTime)
