@@ -137,22 +137,21 @@ public class RETSuanfen{
     /// </summary>
     private void InitHUOther()
     {
-        // The value 0x58 is 88 points.
-        this.hupaiotherFan.Add(FIX_BXGHAI, 0x58);
+        this.hupaiotherFan.Add(FIX_BXGHAI, 88);
         this.hupaiotherName.Add(FIX_BXGHAI, GameString.cnString.FIX_BXGHAI);
-        this.hupaiotherFan.Add(FIX_BWDAN, 0x58);
+        this.hupaiotherFan.Add(FIX_BWDAN, 88);
         this.hupaiotherName.Add(FIX_BWDAN, GameString.cnString.FIX_BWDAN);
-        this.hupaiotherFan.Add(FIX_FYSE, 0x40);
+        this.hupaiotherFan.Add(FIX_FYSE, 64);
         this.hupaiotherName.Add(FIX_FYSE, GameString.cnString.FIX_FYSE);
-        this.hupaiotherFan.Add(FIX_TIANHU, 0x30);
+        this.hupaiotherFan.Add(FIX_TIANHU, 48);
         this.hupaiotherName.Add(FIX_TIANHU, GameString.cnString.FIX_TIANHU);
-        this.hupaiotherFan.Add(FIX_DIHU, 0x20);
+        this.hupaiotherFan.Add(FIX_DIHU, 32);
         this.hupaiotherName.Add(FIX_DIHU, GameString.cnString.FIX_DIHU);
-        this.hupaiotherFan.Add(FIX_QINGYISE, 0x18);
+        this.hupaiotherFan.Add(FIX_QINGYISE, 24);
         this.hupaiotherName.Add(FIX_QINGYISE, GameString.cnString.FIX_QINGYISE);
-        this.hupaiotherFan.Add(FIX_RENHU, 0x18);
+        this.hupaiotherFan.Add(FIX_RENHU, 24);
         this.hupaiotherName.Add(FIX_RENHU, GameString.cnString.FIX_RENHU);
-        this.hupaiotherFan.Add(FIX_TIANTING, 0x10);
+        this.hupaiotherFan.Add(FIX_TIANTING, 16);
         this.hupaiotherName.Add(FIX_TIANTING, GameString.cnString.FIX_TIANTING);
         this.hupaiotherFan.Add(FIX_DY5, 12);
         this.hupaiotherName.Add(FIX_DY5, GameString.cnString.FIX_DY5);
@@ -184,45 +183,45 @@ public class RETSuanfen{
     /// </summary>
     private void InitHUTypr()
     {
-        this.hupaitypeFan.Add(HTY_DSXI, 0x58);
+        this.hupaitypeFan.Add(HTY_DSXI, 88);
         this.hupaitypeName.Add(HTY_DSXI, GameString.cnString.HTY_DSXI);
-        this.hupaitypeFan.Add(HTY_DSYUAN, 0x58);
+        this.hupaitypeFan.Add(HTY_DSYUAN, 88);
         this.hupaitypeName.Add(HTY_DSYUAN, GameString.cnString.HTY_DSYUAN);
-        this.hupaitypeFan.Add(HTY_JLBDEBF, 0x58);
+        this.hupaitypeFan.Add(HTY_JLBDEBF, 88);
         this.hupaitypeName.Add(HTY_JLBDEBF, GameString.cnString.HTY_JLBDEBF);
-        this.hupaitypeFan.Add(HTY_4GANG, 0x58);
+        this.hupaitypeFan.Add(HTY_4GANG, 88);
         this.hupaitypeName.Add(HTY_4GANG, GameString.cnString.HTY_4GANG);
-        this.hupaitypeFan.Add(HTY_LQDUI, 0x58);
+        this.hupaitypeFan.Add(HTY_LQDUI, 88);
         this.hupaitypeName.Add(HTY_LQDUI, GameString.cnString.HTY_LQDUI);
-        this.hupaitypeFan.Add(HTY_XSXI, 0x40);
+        this.hupaitypeFan.Add(HTY_XSXI, 64);
         this.hupaitypeName.Add(HTY_XSXI, GameString.cnString.HTY_XSXI);
-        this.hupaitypeFan.Add(HTY_XSYUAN, 0x40);
+        this.hupaitypeFan.Add(HTY_XSYUAN, 64);
         this.hupaitypeName.Add(HTY_XSYUAN, GameString.cnString.HTY_XSYUAN);
-        this.hupaitypeFan.Add(HTY_4ANKE, 0x40);
+        this.hupaitypeFan.Add(HTY_4ANKE, 64);
         this.hupaitypeName.Add(HTY_4ANKE, GameString.cnString.HTY_4ANKE);
-        this.hupaitypeFan.Add(HTY_YSSLHUI, 0x40);
+        this.hupaitypeFan.Add(HTY_YSSLHUI, 64);
         this.hupaitypeName.Add(HTY_YSSLHUI, GameString.cnString.HTY_YSSLHUI);
-        this.hupaitypeFan.Add(HTY_YS4TSHUN, 0x30);
+        this.hupaitypeFan.Add(HTY_YS4TSHUN, 48);
         this.hupaitypeName.Add(HTY_YS4TSHUN, GameString.cnString.HTY_YS4TSHUN);
-        this.hupaitypeFan.Add(HTY_YS4JGAO, 0x30);
+        this.hupaitypeFan.Add(HTY_YS4JGAO, 48);
         this.hupaitypeName.Add(HTY_YS4JGAO, GameString.cnString.HTY_YS4JGAO);
-        this.hupaitypeFan.Add(HTY_YS4BGAO, 0x20);
+        this.hupaitypeFan.Add(HTY_YS4BGAO, 32);
         this.hupaitypeName.Add(HTY_YS4BGAO, GameString.cnString.HTY_YS4BGAO);
-        this.hupaitypeFan.Add(HTY_3GANG, 0x20);
+        this.hupaitypeFan.Add(HTY_3GANG, 32);
         this.hupaitypeName.Add(HTY_3GANG, GameString.cnString.HTY_3GANG);
-        this.hupaitypeFan.Add(HTY_HUN19, 0x20);
+        this.hupaitypeFan.Add(HTY_HUN19, 32);
         this.hupaitypeName.Add(HTY_HUN19, GameString.cnString.HTY_HUN19);
-        this.hupaitypeFan.Add(HTY_QDUI, 0x18);
+        this.hupaitypeFan.Add(HTY_QDUI, 24);
         this.hupaitypeName.Add(HTY_QDUI, GameString.cnString.HTY_QDUI);
-        this.hupaitypeFan.Add(HTY_YS3TSHUN, 0x18);
+        this.hupaitypeFan.Add(HTY_YS3TSHUN, 24);
         this.hupaitypeName.Add(HTY_YS3TSHUN, GameString.cnString.HTY_YS3TSHUN);
-        this.hupaitypeFan.Add(HTY_YS3JGAO, 0x18);
+        this.hupaitypeFan.Add(HTY_YS3JGAO, 24);
         this.hupaitypeName.Add(HTY_YS3JGAO, GameString.cnString.HTY_YS3JGAO);
-        this.hupaitypeFan.Add(HTY_YS3BGAO, 0x10);
+        this.hupaitypeFan.Add(HTY_YS3BGAO, 16);
         this.hupaitypeName.Add(HTY_YS3BGAO, GameString.cnString.HTY_YS3BGAO);
-        this.hupaitypeFan.Add(HTY_QINGLONG, 0x10);
+        this.hupaitypeFan.Add(HTY_QINGLONG, 16);
         this.hupaitypeName.Add(HTY_QINGLONG, GameString.cnString.HTY_QINGLONG);
-        this.hupaitypeFan.Add(HTY_3ANKE, 0x10);
+        this.hupaitypeFan.Add(HTY_3ANKE, 16);
         this.hupaitypeName.Add(HTY_3ANKE, GameString.cnString.HTY_3ANKE);
         this.hupaitypeFan.Add(HTY_3FENGKE, 12);
         this.hupaitypeName.Add(HTY_3FENGKE, GameString.cnString.HTY_3FENGKE);
