@@ -180,7 +180,7 @@ public class RETSuanfen{
     /// Fills the "type" pattern tables. It has the same single-call rule as InitHUOther. A value of
     /// 0 (HTY_4GUI1, HTY_19KE) still produces a listed item worth 0 points.
     /// </summary>
-    private void InitHUTypr()
+    private void InitHUType()
     {
         this.hupaitypeFan.Add(HTY_DSXI, 88);
         this.hupaitypeName.Add(HTY_DSXI, GameString.cnString.HTY_DSXI);
@@ -280,7 +280,7 @@ public class RETSuanfen{
         if (!this.isInit)
         {
             this.InitHUOther();
-            this.InitHUTypr();
+            this.InitHUType();
             this.isInit = true;
         }
         // This is reset here and only computed again by AddStringAnim, which must therefore run
