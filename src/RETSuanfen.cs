@@ -286,24 +286,24 @@ public class RETSuanfen{
         // This is reset here and only computed again by AddStringAnim, which must therefore run
         // after GetArr.
         this.jibenfanshu = 0;
-        foreach (ulong num in hupaiotherFan.Keys)
+        foreach (ulong bit in hupaiotherFan.Keys)
         {
-            if ((num & ahuother) != ((ulong)0L))
+            if ((bit & ahuother) != ((ulong)0L))
             {
                 sfItem item = new sfItem();
-                item.name = this.hupaiotherName[num];
-                item.fan = this.hupaiotherFan[num];
+                item.name = this.hupaiotherName[bit];
+                item.fan = this.hupaiotherFan[bit];
                 itemArr.Add(item);
             }
         }
-        foreach (ulong num2 in this.hupaitypeFan.Keys)
+        foreach (ulong bit in this.hupaitypeFan.Keys)
         {
-            if ((num2 & ahutype) != ((ulong)0L))
+            if ((bit & ahutype) != ((ulong)0L))
             {
-                sfItem item2 = new sfItem();
-                item2.name = this.hupaitypeName[num2];
-                item2.fan = this.hupaitypeFan[num2];
-                itemArr.Add(item2);
+                sfItem item = new sfItem();
+                item.name = this.hupaitypeName[bit];
+                item.fan = this.hupaitypeFan[bit];
+                itemArr.Add(item);
             }
         }
 
