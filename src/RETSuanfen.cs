@@ -288,7 +288,7 @@ public class RETSuanfen{
         this.jibenfanshu = 0;
         foreach (ulong bit in hupaiotherFan.Keys)
         {
-            if ((bit & ahuother) != ((ulong)0L))
+            if ((bit & ahuother) != 0)
             {
                 sfItem item = new sfItem();
                 item.name = this.hupaiotherName[bit];
@@ -298,7 +298,7 @@ public class RETSuanfen{
         }
         foreach (ulong bit in this.hupaitypeFan.Keys)
         {
-            if ((bit & ahutype) != ((ulong)0L))
+            if ((bit & ahutype) != 0)
             {
                 sfItem item = new sfItem();
                 item.name = this.hupaitypeName[bit];
@@ -341,7 +341,7 @@ public class RETSuanfen{
         // baopainum 1 and jiabei 2 give 48/(2*4)=6. This is integer division, so any remainder is
         // dropped. For exponents of 31 or more the int cast of the power no longer holds the exact
         // value.
-        this.jibenfanshu = this.chumen / (((int)Mathf.Pow(2F, (float)baopainum)) * ((int)Mathf.Pow(2F, (float)jiabei)));
+        this.jibenfanshu = this.chumen / (((int)Mathf.Pow(2F, baopainum)) * ((int)Mathf.Pow(2F, jiabei)));
     }
 
 
