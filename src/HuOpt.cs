@@ -54,17 +54,17 @@ public class HuOpt : MonoBehaviour
 
 	public  void Init()
 	{
-		foreach(Transform ss in butt)
+		foreach(Transform btn in butt)
 		{
-			ss.gameObject.SetActiveRecursively(false);
+			btn.gameObject.SetActiveRecursively(false);
 		}
-		foreach(Transform ss in back)
+		foreach(Transform bg in back)
 		{
-			ss.gameObject.SetActiveRecursively(false);
+			bg.gameObject.SetActiveRecursively(false);
 		}
-        foreach (UILabel ss in Label)
+        foreach (UILabel lb in Label)
         {
-            ss.transform.gameObject.SetActiveRecursively(false);
+            lb.transform.gameObject.SetActiveRecursively(false);
         }
 		
 		allfenshu=0;
@@ -74,14 +74,14 @@ public class HuOpt : MonoBehaviour
 	public void Show()
 	{
         Potanim();
-		foreach(Transform ss in back)
+		foreach(Transform bg in back)
 		{
-			ss.gameObject.SetActiveRecursively(true);
+			bg.gameObject.SetActiveRecursively(true);
 		}
-		foreach(UILabel ss in Label)
+		foreach(UILabel lb in Label)
 		{
-            ss.transform.gameObject.SetActiveRecursively(true);
-			ss.text=string.Empty;
+            lb.transform.gameObject.SetActiveRecursively(true);
+			lb.text=string.Empty;
 		}
 	}
 	
@@ -93,25 +93,25 @@ public class HuOpt : MonoBehaviour
 	public void HuTypeFX(byte ret,long hutype0,long hutype1)
 	{
 		Ret=ret;
-		RETSuanfen ss=new RETSuanfen();
-		ss.GetArr(ss.itemArr,(UInt64)hutype0,(UInt64)hutype1);
-		foreach(sfItem ssitem in ss.itemArr)
+		RETSuanfen sf=new RETSuanfen();
+		sf.GetArr(sf.itemArr,(UInt64)hutype0,(UInt64)hutype1);
+		foreach(sfItem item in sf.itemArr)
 		{
-			allfenshu+=ssitem.fan;
+			allfenshu+=item.fan;
 			// A pattern worth zero still adds one point to the total.
-			if(ssitem.fan==0)
+			if(item.fan==0)
 			{allfenshu++;}
 		}
-		ss.buhua=GameRun.Self.playerBuhuaPai.GetPlayerPai(0);
-		ss.hands=GameRun.Self.playerHandsPai.GetPlayerPai(0);
-		ss.cpg=GameRun.Self.playerCpgPai.GetPlayerPai(0);
+		sf.buhua=GameRun.Self.playerBuhuaPai.GetPlayerPai(0);
+		sf.hands=GameRun.Self.playerHandsPai.GetPlayerPai(0);
+		sf.cpg=GameRun.Self.playerCpgPai.GetPlayerPai(0);
         
-        ss.Anindex = GameRun.Self.playerCpgPai.GetAngangIndex(0);//获取到当前暗杠数量
+        sf.Anindex = GameRun.Self.playerCpgPai.GetAngangIndex(0);//获取到当前暗杠数量
 
 		int  bfanshu=0;
-		foreach( byte  bs in ss.buhua)
+		foreach( byte  pai in sf.buhua)
 		{
-			if(bs>0)
+			if(pai>0)
 			{bfanshu++;}
 					
 		}
@@ -120,15 +120,15 @@ public class HuOpt : MonoBehaviour
 		if(bfanshu>=8)
 		{bfanshu=0;}
         int hfanshu = 0;
-		foreach( byte  bs in ss.hands)
+		foreach( byte  pai in sf.hands)
 		{
-			if(bs == GameRun.Self.LaiziArr[0] )
+			if(pai == GameRun.Self.LaiziArr[0] )
 			{hfanshu++;}
 					
 		}
-		foreach( byte  bs in ss.cpg)
+		foreach( byte  pai in sf.cpg)
 		{
-			if(bs == GameRun.Self.LaiziArr[0] )
+			if(pai == GameRun.Self.LaiziArr[0] )
 			{hfanshu++;}					
 		}
 		allfenshu+=bfanshu;
@@ -141,12 +141,12 @@ public class HuOpt : MonoBehaviour
 	
 	
 	
-	public void ShowHuOPt(bool isshob)
+	public void ShowHuOPt(bool showBei)
 	{
 
 		Show();
         int buffx = 55;
-		if(isshob)
+		if(showBei)
 		{
 			// Ret 0 shows both buttons side by side with the point and coin labels. Ret 1 shows a
 			// single centred button and the minimum-points notice.
@@ -240,21 +240,21 @@ public class HuOpt : MonoBehaviour
 		string numstr = string.Empty;
 
 		long tempnum = num;
-		long xishu, ss;
+		long xishu, fraction;
 		// The value is shown with two truncated decimals in units of a hundred million or ten
 		// thousand. For example, 123456789 gives "1.23" with coinScale[8], and 12345 gives "1.23"
 		// with coinScale[4].
 		if(tempnum >= 100000000)
 		{
 			xishu = tempnum / 100000000;
-			ss = tempnum % 100000000 / 1000000; 
-			numstr = xishu + "." + ss.ToString("D2") + ConstString.coinScale[8];
+			fraction = tempnum % 100000000 / 1000000; 
+			numstr = xishu + "." + fraction.ToString("D2") + ConstString.coinScale[8];
 		}
 		else if(tempnum >= 10000)
 		{
 			xishu = tempnum / 10000;
-			ss = tempnum % 10000 / 100;
-			numstr = xishu + "." + ss.ToString("D2") + ConstString.coinScale[4];
+			fraction = tempnum % 10000 / 100;
+			numstr = xishu + "." + fraction.ToString("D2") + ConstString.coinScale[4];
 		}
 		else if(tempnum > 0)
 		{
@@ -276,20 +276,20 @@ public class HuOpt : MonoBehaviour
 
     }
     /// <summary>
-    /// Scales the popup from 0 toward 1.5 over tme seconds. The last frame may stop just short of
-    /// 1.5, because the ratio is taken before the loop checks the time.
+    /// Scales the popup from 0 toward 1.5 over duration seconds. The last frame may stop just short
+    /// of 1.5, because the ratio is taken before the loop checks the time.
     /// </summary>
-    IEnumerator Playpotanim(float tme)
+    IEnumerator Playpotanim(float duration)
     {
 
-        float pagtime = 0;
+        float passTime = 0;
         float starttime = Time.time;
         float ratio = 0.0f;
         float size = 0;
-        while (pagtime < tme)
+        while (passTime < duration)
         {
-            pagtime = Time.time - starttime;
-            ratio = pagtime / tme;
+            passTime = Time.time - starttime;
+            ratio = passTime / duration;
             size = Mathf.Lerp(0, 1.5f, ratio);
             this.transform.localScale = new Vector3(size, size, size);
             yield return 2;
