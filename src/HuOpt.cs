@@ -185,52 +185,40 @@ public class HuOpt : MonoBehaviour
 		if(index==0)
 		{
 			
-			string a=GameString.cnString.Hu_fanshu;
-			string b=GetCoinNumStr(heJfanshu)+GameString.cnString.Sf_fan;
-			string c=GetCoinNumStr(allwincoin)+GameString.cnString.Hu_Coin;
-			
-			Label[0].text=a;
-			Label[1].text=b;
+			Label[0].text=GameString.cnString.Hu_fanshu;
+			Label[1].text=GetCoinNumStr(heJfanshu)+GameString.cnString.Sf_fan;
 			// When the win is more than the opponent's coins in the room's coin type, the cap
 			// notice replaces the coin amount.
 			if(allwincoin>Desk.Players[1].GetCoin(Room.currRoomInfo.coinType))
 			{
-				string d=GameString.cnString.Hu_dafeiplay;
-				Label[4].text=d;
+				Label[4].text=GameString.cnString.Hu_dafeiplay;
 				
 			}
 			else
 			{
 			
-				Label[2].text=c;
+				Label[2].text=GetCoinNumStr(allwincoin)+GameString.cnString.Hu_Coin;
 			}
 		}
 		else if(index==1)
 		{
-			string a=GameString.cnString.Hu_fanshu;
-			string b=GetCoinNumStr(heJfanshu)+GameString.cnString.Sf_fan;
-			string c=GetCoinNumStr(allwincoin)+GameString.cnString.Hu_Coin;
-			string d=GameString.cnString.Hu_jiabei;
-			
-			Label[0].text=a;
-			Label[1].text=b;
-			Label[3].text=d;
+			Label[0].text=GameString.cnString.Hu_fanshu;
+			Label[1].text=GetCoinNumStr(heJfanshu)+GameString.cnString.Sf_fan;
+			Label[3].text=GameString.cnString.Hu_jiabei;
 			if(allwincoin>Desk.Players[1].GetCoin(Room.currRoomInfo.coinType))
 			{
-				string d2=GameString.cnString.Hu_dafeiplay;
-				Label[4].text=d2;
+				Label[4].text=GameString.cnString.Hu_dafeiplay;
 				
 			}
 			else
 			{
 			
-				Label[2].text=c;
+				Label[2].text=GetCoinNumStr(allwincoin)+GameString.cnString.Hu_Coin;
 			}
 		}
 		else if(index==2)
 		{
-			string d=GameString.cnString.Hu_weidaqihu;
-			Label[4].text=d;
+			Label[4].text=GameString.cnString.Hu_weidaqihu;
 		}
 	}
 	
@@ -239,26 +227,25 @@ public class HuOpt : MonoBehaviour
 	{
 		string numstr = string.Empty;
 
-		long tempnum = num;
 		long xishu, fraction;
 		// The value is shown with two truncated decimals in units of a hundred million or ten
 		// thousand. For example, 123456789 gives "1.23" with coinScale[8], and 12345 gives "1.23"
 		// with coinScale[4].
-		if(tempnum >= 100000000)
+		if(num >= 100000000)
 		{
-			xishu = tempnum / 100000000;
-			fraction = tempnum % 100000000 / 1000000; 
+			xishu = num / 100000000;
+			fraction = num % 100000000 / 1000000; 
 			numstr = xishu + "." + fraction.ToString("D2") + ConstString.coinScale[8];
 		}
-		else if(tempnum >= 10000)
+		else if(num >= 10000)
 		{
-			xishu = tempnum / 10000;
-			fraction = tempnum % 10000 / 100;
+			xishu = num / 10000;
+			fraction = num % 10000 / 100;
 			numstr = xishu + "." + fraction.ToString("D2") + ConstString.coinScale[4];
 		}
-		else if(tempnum > 0)
+		else if(num > 0)
 		{
-			numstr = tempnum.ToString();
+			numstr = num.ToString();
 		}
 		// Zero gets "0". A negative value falls through every branch and returns an empty string.
 		if(num == 0)
