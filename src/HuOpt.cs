@@ -12,10 +12,10 @@ public class HuOpt : MonoBehaviour
 	public UILabel[] Label;
 	public Transform[] back;
 	
-	bool DuiJIdf=false;
+	bool duijiaIdf=false;
 	public bool DuijiaIdf
     {
-        get { return DuiJIdf; }
+        get { return duijiaIdf; }
     }
 	
 	
