@@ -439,20 +439,17 @@ public class UISuanfen : PaiArr
     /// 数字动画
     /// </summary>
     /// <param name="lable">显示数字标签</param>
-    /// <param name="num1">起始数字</param>
-    /// <param name="num2">终止数字</param>
-    /// <param name="Bstr">前缀</param>
+    /// <param name="beginNum">起始数字</param>
+    /// <param name="endNum">终止数字</param>
+    /// <param name="prefix">前缀</param>
     /// <param name="time">时间</param>
     /// <returns></returns>
-    IEnumerator numberAni(UILabel lable, long num1, long num2, string Bstr, float time)
+    IEnumerator numberAni(UILabel lable, long beginNum, long endNum, string prefix, float time)
     {
-        long beginNum = num1;           //起始数字
-        long endNum = num2;             //终止数字
-        string lable_bstr = Bstr;       //前缀
         float maxNumTime = 0.4f;        //终止数字的时间 (动画捕到正确数字的时间)
         bool bPlayer = false;
-        string str1 = num1.ToString();  //起始数字
-        string str2 = num2.ToString();  //终止数字
+        string str1 = beginNum.ToString();  //起始数字
+        string str2 = endNum.ToString();  //终止数字
 
         int len1 = str1.Length;         //起始数字 的size
         int len2 = str2.Length;         //终止数字 的size
@@ -505,13 +502,13 @@ public class UISuanfen : PaiArr
         int currlen = len0 - 1;
 
         // With equal start and end the label shows the end value at once, with no animation.
-        if (num1 != num2)       //数字相同的的时候不用动画
+        if (beginNum != endNum)       //数字相同的的时候不用动画
         {
             bPlayer = true;
         }
         else
         {
-            lable.text = lable_bstr + endNum.ToString();
+            lable.text = prefix + endNum.ToString();
         }
         float passTime = 0;     //当前时间
 
@@ -578,7 +575,7 @@ public class UISuanfen : PaiArr
                 // Parsing and reprinting drops leading padding zeros, so 0042 shows as 42 after
                 // the prefix.
                 long showNum = long.Parse(numStr);
-                lable.text = lable_bstr + showNum.ToString();
+                lable.text = prefix + showNum.ToString();
 
             }
             // Any non-null yield waits one frame, so the label updates once per frame.
