@@ -143,7 +143,7 @@ public class UISuanfen : PaiArr
 
     //------------------回调事件-------------------
     //**********显示窗口结算
-    void MessageLogic_event_Score(bool boo)
+    void MessageLogic_event_Score(bool show)
     {
         // Toggling is ignored until the settlement animation has finished; each call flips the
         // panel between open and closed.
@@ -177,9 +177,9 @@ public class UISuanfen : PaiArr
         Transform trans = gameObject.transform.FindChild(name).GetComponent<Transform>();
         Majiang[] mjobjs = trans.GetComponentsInChildren<Majiang>();
 
-        foreach (Majiang obj in mjobjs)
+        foreach (Majiang mj in mjobjs)
         {
-            list.Add(obj);
+            list.Add(mj);
         }
     }
 
@@ -279,10 +279,10 @@ public class UISuanfen : PaiArr
             // tiles of that group face down, leaving the fourth face up.
             for (int i = 0; i < sf.Anindex.Count; ++i)
             {
-                int tmp = sf.Anindex[i] * 4;
-                cpgarr[tmp].TurnRound = true;
-                cpgarr[tmp + 1].TurnRound = true;
-                cpgarr[tmp + 2].TurnRound = true;
+                int meldStart = sf.Anindex[i] * 4;
+                cpgarr[meldStart].TurnRound = true;
+                cpgarr[meldStart + 1].TurnRound = true;
+                cpgarr[meldStart + 2].TurnRound = true;
             }
 
 
@@ -438,77 +438,77 @@ public class UISuanfen : PaiArr
     /// <summary>
     /// 数字动画
     /// </summary>
-    /// <param name="lable">显示数字标签</param>
+    /// <param name="label">显示数字标签</param>
     /// <param name="beginNum">起始数字</param>
     /// <param name="endNum">终止数字</param>
     /// <param name="prefix">前缀</param>
     /// <param name="time">时间</param>
     /// <returns></returns>
-    IEnumerator numberAni(UILabel lable, long beginNum, long endNum, string prefix, float time)
+    IEnumerator numberAni(UILabel label, long beginNum, long endNum, string prefix, float time)
     {
         float maxNumTime = 0.4f;        //终止数字的时间 (动画捕到正确数字的时间)
-        bool bPlayer = false;
-        string str1 = beginNum.ToString();  //起始数字
-        string str2 = endNum.ToString();  //终止数字
+        bool playing = false;
+        string beginStr = beginNum.ToString(); //起始数字
+        string endStr = endNum.ToString(); //终止数字
 
-        int len1 = str1.Length;         //起始数字 的size
-        int len2 = str2.Length;         //终止数字 的size
+        int beginLen = beginStr.Length; //起始数字 的size
+        int endLen = endStr.Length;     //终止数字 的size
 
-        string tmpstr = string.Empty;    //临时保存数字的串
+        string zeros = string.Empty;     //临时保存数字的串
 
-        int len0;                       //最大的数字size
+        int maxLen;                     //最大的数字size
         // Both numbers are left-padded with zeros to the same width so the digits line up by
         // position; a negative number contributes a '-' that int.Parse below cannot read.
-        if (len1 > len2)
+        if (beginLen > endLen)
         {
-            len0 = len1;
-            for (int i = 0; i < len0 - len2; ++i)
-                tmpstr += "0";
-            str2 = tmpstr + str2;
+            maxLen = beginLen;
+            for (int i = 0; i < maxLen - endLen; ++i)
+                zeros += "0";
+            endStr = zeros + endStr;
         }
         else
         {
-            len0 = len2;
-            for (int i = 0; i < len0 - len1; ++i)
-                tmpstr += "0";
-            str1 = tmpstr + str1;
+            maxLen = endLen;
+            for (int i = 0; i < maxLen - beginLen; ++i)
+                zeros += "0";
+            beginStr = zeros + beginStr;
         }
 
-        if (len0 > 0)
+        if (maxLen > 0)
         {
             // Example: a 0.3 s call ending at 1250 pads the start to "0000", so each of the first
             // three digits spins for 0.075 s.
-            time /= len0;               //平均切分时间
+            time /= maxLen;             //平均切分时间
         }
         else                            //都等于0
         {
             time = 0.3f;                //剩一位数捕零的时间
         }
 
-        int[] bEachNum = new int[len0]; //数组保存每一个数字
-        int[] eEachNum = new int[len0]; //数组保存每一个数字
+        int[] bEachNum = new int[maxLen]; //数组保存每一个数字
+        int[] eEachNum = new int[maxLen]; //数组保存每一个数字
 
 
-        for (int i = 0; i < len0; ++i)
+        for (int i = 0; i < maxLen; ++i)
         {
-            bEachNum[i] = int.Parse(str1[i].ToString());
+            bEachNum[i] = int.Parse(beginStr[i].ToString());
         }
 
-        for (int i = 0; i < len0; ++i)
+        for (int i = 0; i < maxLen; ++i)
         {
-            eEachNum[i] = int.Parse(str2[i].ToString());
+            eEachNum[i] = int.Parse(endStr[i].ToString());
         }
 
-        int currlen = len0 - 1;
+        int currlen = maxLen - 1;
 
         // With equal start and end the label shows the end value at once, with no animation.
-        if (beginNum != endNum)       //数字相同的的时候不用动画
+        if (beginNum != endNum) //数字相同的的时候不用动画
         {
-            bPlayer = true;
+            playing = true;
         }
         else
         {
-            lable.text = prefix + endNum.ToString();
+            label.text = prefix + endNum.ToString();
         }
         float passTime = 0;     //当前时间
 
@@ -517,7 +517,7 @@ public class UISuanfen : PaiArr
         while (passTime < time)
         {
             passTime = Time.time - midTime;   //当前时间  
-            if (bPlayer)
+            if (playing)
             {
                 string numStr = string.Empty;               //动态数字
                 smoothval = passTime / time;
@@ -526,21 +526,21 @@ public class UISuanfen : PaiArr
                     // Each digit rolls from its start value toward end+20 over its share of time,
                     // so the reel passes through two full 0-9 cycles before it settles; the %10
                     // below keeps only the ones digit.
-                    int p = (int)Mathf.Lerp(bEachNum[currlen], (float)(eEachNum[currlen] + 20), smoothval);
-                    p %= 10;                                //取个位数                   
+                    int digit = (int)Mathf.Lerp(bEachNum[currlen], (float)(eEachNum[currlen] + 20), smoothval);
+                    digit %= 10;                            //取个位数                   
                     // A rolling digit never shows 0 mid-spin; it is drawn as 1 until the digit
                     // locks onto its real value.
-                    if (p == 0)
+                    if (digit == 0)
                     {
-                        p = 1;                              //捕零要编一
+                        digit = 1;                          //捕零要编一
                     }
-                    int tmpnum = bEachNum[currlen];
-                    bEachNum[currlen] = p;
+                    int savedDigit = bEachNum[currlen];
+                    bEachNum[currlen] = digit;
                     for (int i = 0; i < bEachNum.Length; ++i)
                     {
                         numStr += bEachNum[i];
                     }
-                    bEachNum[currlen] = tmpnum;
+                    bEachNum[currlen] = savedDigit;
 
                 }
                 else
@@ -553,7 +553,7 @@ public class UISuanfen : PaiArr
                     if (currlen <= -1)
                     {
                         numStr = endNum.ToString();             //得到终止数值
-                        bPlayer = false;                        //停止动画
+                        playing = false;                        //停止动画
                     }
                     else
                     {
@@ -575,7 +575,7 @@ public class UISuanfen : PaiArr
                 // Parsing and reprinting drops leading padding zeros, so 0042 shows as 42 after
                 // the prefix.
                 long showNum = long.Parse(numStr);
-                lable.text = prefix + showNum.ToString();
+                label.text = prefix + showNum.ToString();
 
             }
             // Any non-null yield waits one frame, so the label updates once per frame.
