@@ -526,7 +526,7 @@ public class UISuanfen : PaiArr
                     // Each digit rolls from its start value toward end+20 over its share of time,
                     // so the reel passes through two full 0-9 cycles before it settles; the %10
                     // below keeps only the ones digit.
-                    int digit = (int)Mathf.Lerp(bEachNum[currlen], (float)(eEachNum[currlen] + 20), smoothval);
+                    int digit = (int)Mathf.Lerp(bEachNum[currlen], eEachNum[currlen] + 20, smoothval);
                     digit %= 10;                            //取个位数                   
                     // A rolling digit never shows 0 mid-spin; it is drawn as 1 until the digit
                     // locks onto its real value.
