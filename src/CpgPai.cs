@@ -29,7 +29,7 @@ public class CpgPai : PaiArr {
     /// <summary>
     /// 吃碰杠麻将
     /// </summary>
-    private List<PlayerOper>[] AllOper = new List<PlayerOper>[2];
+    private List<PlayerOper>[] AllOper = new List<PlayerOper>[cnLineNum];
 
     /// <summary>
     /// 吃碰杠麻将的位置
@@ -80,11 +80,11 @@ public class CpgPai : PaiArr {
 
     private void InitAllPos()
     {
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < cnOperNum; i++)
         {
-            for (int j = 0; j < 4; j++)
+            for (int j = 0; j < cnOperNum; j++)
             {
-                int index = i * 4 + j;
+                int index = i * cnOperNum + j;
                 // The fourth tile is stacked on the middle one (index-2 is j=1) and raised by
                 // yoffset. It copies the middle tile's already-jittered position before getting
                 // its own jitter.
@@ -123,7 +123,7 @@ public class CpgPai : PaiArr {
     /// <param name="val">麻将值</param>
     public void FindPaiChangecol(List<Majiang> bianse, byte val)
     {
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < cnLineNum; i++)
         {
             for (int j = 0; j < cnOperNum; j++)
             {
@@ -136,7 +136,7 @@ public class CpgPai : PaiArr {
                         if (GameRun.Self.flgTingpaiqian0)
                         {
                             //如果是暗杠并且听牌前0刻，则4张全部变色
-                            for (int x = 0; x < 4; x++)
+                            for (int x = 0; x < cnOperNum; x++)
                             {
                                 if (AllOper[i][j].paiArr[x].Visible && AllOper[i][j].paiArr[x].PaiVal == val)
                                 {
@@ -147,7 +147,7 @@ public class CpgPai : PaiArr {
                     }
                     else
                     {
-                        for (int x = 0; x < 4; x++)
+                        for (int x = 0; x < cnOperNum; x++)
                         {
                             if (AllOper[i][j].paiArr[x].Visible && AllOper[i][j].paiArr[x].PaiVal == val)
                             {
@@ -282,17 +282,17 @@ public class CpgPai : PaiArr {
             return;
         }
         int mempai = 0;
-        for (byte index = 0; index < 4; index++)
+        for (byte index = 0; index < cnOperNum; index++)
         {
             if (AllOper[1][index].oper == PaiOper.OPER_AGANG && mempai < PlayerindexAgangTotalnum)        //要是杠
             {
-                for (byte num = 0; num < 4; num++)
+                for (byte num = 0; num < cnOperNum; num++)
                 {
                     AllOper[1][index].paiArr[num].PaiVal = PlayeragangPai[mempai];
                     AllOper[1][index].paiArr[num].TurnRound = true;
                     // The fourth tile of each revealed kong is turned face-up, and the other three
                     // keep TurnRound set.
-                    if (num == (4 - 1))
+                    if (num == (cnOperNum - 1))
                     {
                         AllOper[1][index].paiArr[num].TurnRound = false;
                     }
@@ -308,7 +308,7 @@ public class CpgPai : PaiArr {
     public List<byte> GetAngangIndex(byte playerIndex)
     {
         List<byte> angang = new List<byte>();
-        for (byte num = 0; num < 4; num++)
+        for (byte num = 0; num < cnOperNum; num++)
         {
             if (AllOper[playerIndex][num].oper == PaiOper.OPER_AGANG)        //要是杠
             {
