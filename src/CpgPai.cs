@@ -281,23 +281,23 @@ public class CpgPai : PaiArr {
         {
             return;
         }
-        int mempai = 0;
+        int revealed = 0;
         for (byte index = 0; index < cnOperNum; index++)
         {
-            if (AllOper[1][index].oper == PaiOper.OPER_AGANG && mempai < PlayerindexAgangTotalnum)        //要是杠
+            if (AllOper[1][index].oper == PaiOper.OPER_AGANG && revealed < PlayerindexAgangTotalnum)        //要是杠
             {
-                for (byte num = 0; num < cnOperNum; num++)
+                for (byte k = 0; k < cnOperNum; k++)
                 {
-                    AllOper[1][index].paiArr[num].PaiVal = PlayeragangPai[mempai];
-                    AllOper[1][index].paiArr[num].TurnRound = true;
+                    AllOper[1][index].paiArr[k].PaiVal = PlayeragangPai[revealed];
+                    AllOper[1][index].paiArr[k].TurnRound = true;
                     // The fourth tile of each revealed kong is turned face-up, and the other three
                     // keep TurnRound set.
-                    if (num == (cnOperNum - 1))
+                    if (k == (cnOperNum - 1))
                     {
-                        AllOper[1][index].paiArr[num].TurnRound = false;
+                        AllOper[1][index].paiArr[k].TurnRound = false;
                     }
                 }
-                mempai++;
+                revealed++;
             }
         }
     }
@@ -308,11 +308,11 @@ public class CpgPai : PaiArr {
     public List<byte> GetAngangIndex(byte playerIndex)
     {
         List<byte> angang = new List<byte>();
-        for (byte num = 0; num < cnOperNum; num++)
+        for (byte slot = 0; slot < cnOperNum; slot++)
         {
-            if (AllOper[playerIndex][num].oper == PaiOper.OPER_AGANG)        //要是杠
+            if (AllOper[playerIndex][slot].oper == PaiOper.OPER_AGANG)        //要是杠
             {
-                angang.Add(num);
+                angang.Add(slot);
             }
         }
         return angang;
