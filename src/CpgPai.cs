@@ -457,9 +457,7 @@ public class PlayerOper
             {
                 if (paiArr[i].Visible && paiArr[i].PaiVal == PaiArr.CurrDachupai.PaiVal)
                 {
-                    Transform fromTrans = paiArr[i].transform;
-                    Transform toTrans = PaiArr.CurrDachupai.transform;
-                    paiArr[i].MoveTo(toTrans, fromTrans, time);
+                    paiArr[i].MoveTo(PaiArr.CurrDachupai.transform, paiArr[i].transform, time);
                     break;
                 }
             }
