@@ -109,20 +109,20 @@ public class TeachAni : MonoBehaviour
            yield return 3;
        }
        myhandsPai = GameRun.Self.playerHandsPai.GetMyHandsPaiArr(0);
-       foreach (Majiang tp1 in myhandsPai)
+       foreach (Majiang tp in myhandsPai)
        {
-           tp1.ChangeColor(new Color32(255, 255, 255, 255));
+           tp.ChangeColor(new Color32(255, 255, 255, 255));
        }
        // Counter passed with each draw, decremented after use. The player 1 draws pass it without
        // decrementing.
-       int junkNum1 = 60;
+       int leftnum = 60;
        GameRun.Self.G_Oper(0,PaiOper.OPER_BUHUA,0x30,0);
        yield return 1;
-       GameRun.Self.G_Qipai(0, PaiOper.OPER_FAPAI, 0x03, junkNum1--);
+       GameRun.Self.G_Qipai(0, PaiOper.OPER_FAPAI, 0x03, leftnum--);
        yield return new WaitForSeconds(1);
        GameRun.Self.G_Oper(0,  PaiOper.OPER_BUHUA, 0x33, 0);
        yield return 1;
-       GameRun.Self.G_Qipai(0, PaiOper.OPER_FAPAI, 0x1d, junkNum1--);
+       GameRun.Self.G_Qipai(0, PaiOper.OPER_FAPAI, 0x1d, leftnum--);
        yield return new WaitForSeconds(1);
 
        UIFrmTeach.Self.ShowTips(3, true);//手牌置灰
@@ -185,7 +185,7 @@ public class TeachAni : MonoBehaviour
        yield return 3;
        yield return new WaitForSeconds(0.5f);
        myhandsPai = GameRun.Self.playerHandsPai.GetMyHandsPaiArr(0);
-       GameRun.Self.G_Qipai(0, PaiOper.OPER_FAPAI, 0x1d, junkNum1--);
+       GameRun.Self.G_Qipai(0, PaiOper.OPER_FAPAI, 0x1d, leftnum--);
        yield return 1;
        foreach (Majiang tp in myhandsPai)
        {
@@ -219,7 +219,7 @@ public class TeachAni : MonoBehaviour
        yield return new WaitForSeconds(0.5f);
        yield return 3;
 
-       GameRun.Self.G_Qipai(1, PaiOper.OPER_FAPAI, 0x32, junkNum1);
+       GameRun.Self.G_Qipai(1, PaiOper.OPER_FAPAI, 0x32, leftnum);
        yield return new WaitForSeconds(1);
 
 
@@ -227,7 +227,7 @@ public class TeachAni : MonoBehaviour
        yield return 3;
        yield return new WaitForSeconds(0.5f);
        myhandsPai = GameRun.Self.playerHandsPai.GetMyHandsPaiArr(0);
-       GameRun.Self.G_Qipai(0, PaiOper.OPER_FAPAI, 0x1d, junkNum1--);
+       GameRun.Self.G_Qipai(0, PaiOper.OPER_FAPAI, 0x1d, leftnum--);
         
        List<OPERRet> ret = new List<OPERRet>();
        myhandsPai = GameRun.Self.playerHandsPai.GetMyHandsPaiArr(0);
@@ -296,7 +296,7 @@ public class TeachAni : MonoBehaviour
            yield return 3;
        }
        yield return new WaitForSeconds(1);
-       GameRun.Self.G_Qipai(1, PaiOper.OPER_FAPAI, 0x19, junkNum1);
+       GameRun.Self.G_Qipai(1, PaiOper.OPER_FAPAI, 0x19, leftnum);
        yield return new WaitForSeconds(1);
        GameRun.Self.G_Oper(1, PaiOper.OPER_CHUPAI, 0x15, 0);
        yield return 3;
@@ -318,7 +318,7 @@ public class TeachAni : MonoBehaviour
        UIOperHelper.Self.Hide();
        yield return new WaitForSeconds(0.5f);
 
-       GameRun.Self.G_Qipai(0, PaiOper.OPER_FAPAI, 0x19, junkNum1--);
+       GameRun.Self.G_Qipai(0, PaiOper.OPER_FAPAI, 0x19, leftnum--);
 
        yield return 3;
 
@@ -340,7 +340,7 @@ public class TeachAni : MonoBehaviour
         myhandsPai[0].EventsEnable = true;
         UIFrmTeach.Self.Hide();
         yield return new WaitForSeconds(2f);
-       GameRun.Self.G_Qipai(1, PaiOper.OPER_FAPAI, 0x1d, junkNum1);
+       GameRun.Self.G_Qipai(1, PaiOper.OPER_FAPAI, 0x1d, leftnum);
        yield return new WaitForSeconds(1);
        GameRun.Self.G_Oper(1, PaiOper.OPER_CHUPAI, 0x19, 0);
        yield return 3;
@@ -365,30 +365,30 @@ public class TeachAni : MonoBehaviour
        GameRun.Self.SetHupaival(GameRun.Self.playerHandsPai.Getplayhandpai());
        yield return new WaitForSeconds(1);
        RETSuanfen sf = new RETSuanfen();
-       sfItem Test = new sfItem();
-       Test.name = GameString.cnString.HTY_JLBDEBF;
-       Test.fan = 88;
-       sf.itemArr.Add(Test);
-       Test = new sfItem();
-       Test.name = GameString.cnString.HTY_2ANKE;
-       Test.fan = 2;
-       sf.itemArr.Add(Test);
+       sfItem item = new sfItem();
+       item.name = GameString.cnString.HTY_JLBDEBF;
+       item.fan = 88;
+       sf.itemArr.Add(item);
+       item = new sfItem();
+       item.name = GameString.cnString.HTY_2ANKE;
+       item.fan = 2;
+       sf.itemArr.Add(item);
 
-       Test = new sfItem();
-       Test.name = GameString.cnString.HTY_19KE;
-       Test.fan = 1;
-       sf.itemArr.Add(Test);
+       item = new sfItem();
+       item.name = GameString.cnString.HTY_19KE;
+       item.fan = 1;
+       sf.itemArr.Add(item);
        // Fixed scoring figures for the demo result screen. The score is 10 times fanshu: 2912 × 10
        // = 29120.
        int fanshu = 2912;
-       long defen2 = 29120;
+       long defen = 29120;
        sf.Caifubeilv = GameString.cnString.Sf_djjb + ":1" + GameString.cnString.Sf_bei;
        sf.userNames = Desk.Players[0].Nick;
        sf.jishu=GameString.cnString.Sf_dijin+":10";
        sf.chumen = fanshu;
-       sf.defen = "+" + defen2.ToString();
+       sf.defen = "+" + defen.ToString();
        sf.jiabei = 2;
-       sf.defenlong[0] = (long)Mathf.Abs(defen2);
+       sf.defenlong[0] = (long)Mathf.Abs(defen);
        sf.WinnerIndex = 0;
        List<byte> harr = new List<byte>();
        harr.AddRange(new byte[] { 0x15,0x15,0x15, 0x16, 0x17, 0x18, 0x19, 0x1a, 0x1b, 0x1c, 0x1d,0x1d,0x1d,0x19 });
@@ -426,13 +426,13 @@ public class TeachAni : MonoBehaviour
     {
         if (currhaveting)
         {
-            List<byte> curr = new List<byte>();
+            List<byte> hupai = new List<byte>();
             // Builds the hint list from 0x15 up to 0x1D inclusive, nine values.
             for (byte i = 0x15; i < 0x1E;i++ )
             {
-                curr.Add(i);
+                hupai.Add(i);
             }
-            UIOperHelper.Self.ShowuiHipau(0, curr);
+            UIOperHelper.Self.ShowuiHipau(0, hupai);
         }
     }
     byte currteachDachu;
