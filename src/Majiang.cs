@@ -384,7 +384,7 @@ public class Majiang : MonoBehaviour
         Vector3 tpos = toTrans.position;
         Vector3 fscale = fromTrans.localScale;
         Vector3 tscale = toTrans.localScale;
-        Quaternion fqua = fromTrans.rotation;
+        Quaternion fquat = fromTrans.rotation;
         Quaternion tquat = toTrans.rotation;
 
         while (val < time)
@@ -392,7 +392,7 @@ public class Majiang : MonoBehaviour
             val = Time.time - bTime;
             smoothval = val / time;
             transform.position = Vector3.Lerp(fpos, tpos, smoothval);
-            transform.rotation = Quaternion.Slerp(fqua, tquat, smoothval);
+            transform.rotation = Quaternion.Slerp(fquat, tquat, smoothval);
             transform.localScale = Vector3.Lerp(fscale, tscale, smoothval);
             yield return 2;
         }
