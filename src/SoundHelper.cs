@@ -146,11 +146,11 @@ public class SoundHelper : MonoBehaviour
         set 
         {
             backsoundenable = value;
-            // Turning on restarts back1 through PlaySound; turning off stops source 0.
+            // Turning on restarts back1 through PlaySound; turning off stops the background source.
             if (backsoundenable)
                 PlaySound("back1", SoundType.backSound);
             else
-                targets[0].Stop();
+                targets[(int)SoundType.backSound].Stop();
         }
     }
     #endregion
@@ -280,9 +280,9 @@ public class SoundHelper : MonoBehaviour
             }
             if (AllPlayerSound[name][soundindex] != null)
             {
-                // Calls share source 5 with chat, so each interrupts the other.
-                targets[5].clip = AllPlayerSound[name][soundindex];
-                targets[5].Play();
+                // Calls share the chat source, so each interrupts the other.
+                targets[(int)SoundType.chat].clip = AllPlayerSound[name][soundindex];
+                targets[(int)SoundType.chat].Play();
             }
         }
     }
@@ -319,8 +319,8 @@ public class SoundHelper : MonoBehaviour
             }
             if (AllPlayerSound[res][soundindex] != null)
             {
-                targets[5].clip = AllPlayerSound[res][soundindex];
-                targets[5].Play();
+                targets[(int)SoundType.chat].clip = AllPlayerSound[res][soundindex];
+                targets[(int)SoundType.chat].Play();
             }
         }
     }
@@ -420,7 +420,7 @@ public class SoundHelper : MonoBehaviour
         {
             // Stored unclamped; it caps SetSmoothSound targets.
             currBackSoundVal = val;
-            targets[0].volume = Mathf.Clamp01(val);
+            targets[(int)SoundType.backSound].volume = Mathf.Clamp01(val);
             return;
         }
         // Every source except background gets the same effect volume.
