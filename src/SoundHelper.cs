@@ -166,17 +166,17 @@ public class SoundHelper : MonoBehaviour
     {
         // The cache key is the type name plus the name, but the clip loads by bare name. The same
         // file under two types is cached twice.
-        string res = stype.ToString() + name;
+        string key = stype.ToString() + name;
         // When muted, only background music passes.
         if (!otherSoundenable && stype != SoundType.backSound)
             return;
         // Failed loads aren't cached, so they are retried on every call.
-        if (!AllAudio.ContainsKey(res))
+        if (!AllAudio.ContainsKey(key))
         {
             UnityEngine.Object clip = LoadResSound(name);
             if (clip != null)
             {
-                AllAudio.Add(res, clip as AudioClip);
+                AllAudio.Add(key, clip as AudioClip);
             }
         }
         if (parent != null)
@@ -185,9 +185,9 @@ public class SoundHelper : MonoBehaviour
             targets[(int)stype].transform.parent = parent;
             targets[(int)stype].transform.localPosition = Vector3.zero;
         }
-        if (AllAudio.ContainsKey(res) && AllAudio[res] != null)
+        if (AllAudio.ContainsKey(key) && AllAudio[key] != null)
         {
-            targets[(int)stype].clip = AllAudio[res];
+            targets[(int)stype].clip = AllAudio[key];
             targets[(int)stype].Play();
         }
     }
@@ -394,10 +394,10 @@ public class SoundHelper : MonoBehaviour
     IEnumerator setSmoothsound(SoundType st, float val, int count)
     {
         float volume = targets[(int)st].volume;
-        float tmp = (val - volume) / count;
+        float step = (val - volume) / count;
         while (count-- > 0)
         {
-            targets[(int)st].volume += tmp;
+            targets[(int)st].volume += step;
             yield return 1;
         }
     }
