@@ -116,9 +116,9 @@ public class DeskShowOper : MonoBehaviour {
             num_rect[1].enabled = true;
         }
         int numGew = num % 10;   //拿到个位数
-        int numTeb = num / 10;   //拿到十位数
+        int numTen = num / 10;   //拿到十位数
         // num_rect[0] shows the tens digit and num_rect[1] shows the units digit.
-        num_rect[0].material.mainTextureOffset = new Vector2(offset[numTeb], 0);
+        num_rect[0].material.mainTextureOffset = new Vector2(offset[numTen], 0);
         num_rect[1].material.mainTextureOffset = new Vector2(offset[numGew], 0);
     }
 }
