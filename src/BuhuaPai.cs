@@ -213,7 +213,7 @@ public class BuhuaPai : PaiArr {
     /// </summary>
     public void SetBackColor(int index)
     {
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < cnLineNum; i++)
         {
             foreach (var item in AllPai[i])
             {

@@ -231,7 +231,7 @@ public class DachuPai : PaiArr {
 
     public void SetBackColor(int index)
     {
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < cnLineNum; i++)
         {
             foreach (var item in AllPai[i])
             {
