@@ -33,10 +33,10 @@ public class UIMainOper : MonoBehaviour
         AllBtn[1] = transform.FindChild("btnReady").GetComponent<UIImageButton>();
         AllBtn[2] = transform.FindChild("btnLeave").GetComponent<UIImageButton>();
         AllBtn[3] = transform.FindChild("btnUnAuto").GetComponent<UIImageButton>();  
-        foreach (UIImageButton tp in AllBtn)
+        foreach (UIImageButton btn in AllBtn)
         {
 
-            tp.gameObject.SetActiveRecursively(false);
+            btn.gameObject.SetActiveRecursively(false);
         }
       
     }
@@ -81,11 +81,11 @@ public class UIMainOper : MonoBehaviour
     }
     public void Hide()
     {
-        foreach (UIImageButton tp in AllBtn)
+        foreach (UIImageButton btn in AllBtn)
         {
-            if (tp.gameObject.active)
+            if (btn.gameObject.active)
             {
-                tp.gameObject.SetActiveRecursively(false);
+                btn.gameObject.SetActiveRecursively(false);
             }
         }
         // Hiding the buttons also clears auto state and any running countdown.
@@ -147,11 +147,11 @@ public class UIMainOper : MonoBehaviour
     }
     void sm_UnAuto_Click()
     {
-        foreach (UIImageButton tp in AllBtn)
+        foreach (UIImageButton btn in AllBtn)
         {
-            if (tp.gameObject.active)
+            if (btn.gameObject.active)
             {
-                tp.gameObject.SetActiveRecursively(false);
+                btn.gameObject.SetActiveRecursively(false);
             }
         }
         // Only auto state is cleared here. A running countdown keeps going, now with its normal
