@@ -86,7 +86,6 @@ public class UIUserInfo : MonoBehaviour
 
     public void ShowUserInfo(byte playerIdx)
     {
-        long coin = Desk.Players[playerIdx].m_Coin6;
         userNames[playerIdx].text = string.Format("[f0f0f0]{0}[-]   [f8AA00]{1}[-]", Desk.Players[playerIdx].shortNick, Desk.Players[playerIdx].GetCoin(Room.currRoomInfo.coinType));
         userNames[playerIdx].enabled = true;
 
