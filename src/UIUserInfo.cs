@@ -95,8 +95,8 @@ public class UIUserInfo : MonoBehaviour
         float x = 0;
         // Sizes the background to the label width plus 20 pixels of padding, at a fixed height of
         // 20.
-        Bounds b = NGUIMath.CalculateRelativeWidgetBounds(userNames[playerIdx].transform.parent, userNames[playerIdx].transform);
-        x += (b.size.x + 20);
+        Bounds labelBounds = NGUIMath.CalculateRelativeWidgetBounds(userNames[playerIdx].transform.parent, userNames[playerIdx].transform);
+        x += (labelBounds.size.x + 20);
 
         backImg[playerIdx].transform.localScale = new Vector3(x, 20, 1);
 
