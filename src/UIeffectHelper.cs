@@ -10,19 +10,19 @@ public class UIeffectHelper : MonoBehaviour
 {
 	public GameObject[] uieffectobject;
 
-	private static UIeffectHelper effect = null;
+	private static UIeffectHelper self = null;
 	
 	public static UIeffectHelper solf
 	{
-		get { return UIeffectHelper.effect; }
+		get { return UIeffectHelper.self; }
 	}
 	
 	void Start ()
 	{
 		 
-        if (effect == null) 
+        if (self == null) 
         {
-            effect = this; 
+            self = this; 
         }
 	}
 
