@@ -95,7 +95,7 @@ public class UIeffectHelper : MonoBehaviour
        }
 
 
-       GameObject itemTemp = Showeffect(UIeffectType.TingP, eff_pos, eff_size, eff_dtime);
+       Showeffect(UIeffectType.TingP, eff_pos, eff_size, eff_dtime);
 
 
    }
@@ -112,7 +112,7 @@ public class UIeffectHelper : MonoBehaviour
         
 
 
-       GameObject itemTemp = Showeffect(UIeffectType.LongW, eff_pos, eff_size, eff_dtime);
+       Showeffect(UIeffectType.LongW, eff_pos, eff_size, eff_dtime);
 
 
    }
