@@ -34,13 +34,13 @@ public class UIeffectHelper : MonoBehaviour
     GameObject Showeffect(UIeffectType effectindex, Vector3 pos, Vector3 size, float time)
     {
         
-        GameObject itemTemp = GameObject.Instantiate(uieffectobject[(int)effectindex]) as GameObject;
-        itemTemp.transform.parent = transform;
-        itemTemp.transform.localPosition=pos;
-        itemTemp.transform.localScale = size;
-        itemTemp.transform.localRotation = Quaternion.identity;
-        GameObject.Destroy(itemTemp,time);
-        return itemTemp;
+        GameObject effectObj = GameObject.Instantiate(uieffectobject[(int)effectindex]) as GameObject;
+        effectObj.transform.parent = transform;
+        effectObj.transform.localPosition=pos;
+        effectObj.transform.localScale = size;
+        effectObj.transform.localRotation = Quaternion.identity;
+        GameObject.Destroy(effectObj,time);
+        return effectObj;
      
 
 
@@ -65,11 +65,11 @@ public class UIeffectHelper : MonoBehaviour
             eff_pos = new Vector3(0, 120, 0);
         }
 
-        GameObject itemTemp = Showeffect(UIeffectType.JiaB, eff_pos, eff_size, eff_dtime);
+        GameObject effectObj = Showeffect(UIeffectType.JiaB, eff_pos, eff_size, eff_dtime);
 
         // The prefab must contain "jiabei/shuzi", or this line throws.
-        Transform imgJajiabei = itemTemp.transform.FindChild("jiabei").GetComponent<Transform>();
-        UILabel lbjiabei = imgJajiabei.FindChild("shuzi").GetComponent<UILabel>();
+        Transform imgJiabei = effectObj.transform.FindChild("jiabei").GetComponent<Transform>();
+        UILabel lbjiabei = imgJiabei.FindChild("shuzi").GetComponent<UILabel>();
 
         lbjiabei.text = jiabcs.ToString();
 
