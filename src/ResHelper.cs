@@ -10,7 +10,7 @@ public class ResHelper : MonoBehaviour
     /// Tile values that have textures. Each also has a normal map at key+100, the highest being
     /// 153, which fits a byte.
     /// </summary>
-    private static readonly byte[] mjkey = {
+    private static readonly byte[] mjKeys = {
             1,2,3,4,5,6,7,10,11,12,13,14,15,16,17,18,
             21,22,23,24,25,26,27,28,29,32,33,34,35,36,37,38,39,40,
 	        46,47,48,49,50,51,52,53
@@ -25,7 +25,7 @@ public class ResHelper : MonoBehaviour
         if (!mjInited)
         {
             
-            foreach (byte mjKey in mjkey)
+            foreach (byte mjKey in mjKeys)
             {
                 string path = mjKey.ToString();
                 byte normalKey = (byte)(mjKey + 100);
@@ -44,8 +44,8 @@ public class ResHelper : MonoBehaviour
     public static byte TestRandomPai()
     {
         // Uniform enough over the keys: 10000 splits into 42 buckets of 238, with 4 left over.
-        int randKey = UnityEngine.Random.Range(0, 10000) % mjkey.Length;
-        return mjkey[randKey];
+        int randIndex = UnityEngine.Random.Range(0, 10000) % mjKeys.Length;
+        return mjKeys[randIndex];
     }
 
     /// <summary>
