@@ -43,9 +43,7 @@ public class PaiArr : MonoBehaviour
     /// </summary>
     public static void setLaiziFlgToPai(Majiang pai)
     {
-        List<byte> larr = GameRun.Self.LaiziArr;
-        List<byte> pzarr = GameRun.Self.PiziArr;
-        foreach (var item in larr)
+        foreach (var item in GameRun.Self.LaiziArr)
         {
             if (pai.PaiVal == item)
             {
