@@ -43,9 +43,9 @@ public class PaiArr : MonoBehaviour
     /// </summary>
     public static void setLaiziFlgToPai(Majiang pai)
     {
-        foreach (var item in GameRun.Self.LaiziArr)
+        foreach (var laizi in GameRun.Self.LaiziArr)
         {
-            if (pai.PaiVal == item)
+            if (pai.PaiVal == laizi)
             {
                 pai.PlayShaoguang = true;
                 break;
