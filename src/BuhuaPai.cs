@@ -192,7 +192,7 @@ public class BuhuaPai : PaiArr {
     /// 重连
     /// </summary>
     /// <param name="buhua">每个玩家的补花牌</param>
-    public void ReConncet(List<byte>[] buhua)
+    public void ReConnect(List<byte>[] buhua)
     {
         for (int i = 0; i < cnLineNum; i++)
         {

@@ -113,7 +113,7 @@ public class DachuPai : PaiArr {
     /// </summary>
     /// <param name="DacPai">打出的牌索引</param>
     /// <param name="player">哪个玩家在出牌</param>
-    public void ReConncet(List<byte>[] DacPai, byte player)
+    public void ReConnect(List<byte>[] DacPai, byte player)
     {
         for (int i = 0; i < cnLineNum; i++)
         {

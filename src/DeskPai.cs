@@ -101,7 +101,7 @@ public class DeskPai : PaiArr {
     /// <param name="leftpai">桌子上剩余的牌数量</param>
     /// <param name="ganpai">杠牌数</param>
     /// <param name="laizi">赖子值</param>
-    public void ReConncet(byte zhuangIdx, byte[] saizi, int leftpai, int ganpai, byte laizi)
+    public void ReConnect(byte zhuangIdx, byte[] saizi, int leftpai, int ganpai, byte laizi)
     {
         Show();
         SetSaiziArr(zhuangIdx, saizi);

@@ -790,17 +790,17 @@ public class GameRun : MonoBehaviour {
          {
           reconnectFar = siteplayerindex[dachuArr[dachuArr.Count - 1][1]];
          }
-         this.playerHandsPai.ReConncet(hands, new List<byte>(mypai), lastpai);
+         this.playerHandsPai.ReConnect(hands, new List<byte>(mypai), lastpai);
          this.playerCpgPai.ReConnect(cpgpai, cpgoper);
-         this.playerBuhuaPai.ReConncet(buhuapai);
+         this.playerBuhuaPai.ReConnect(buhuapai);
 
 
-         this.playerDeskPai.ReConncet(zhuangidx, saizi, leftNum, buhuacount, pizi);
-         this.playerDachupai.ReConncet(dachupai, reconnectFar);
+         this.playerDeskPai.ReConnect(zhuangidx, saizi, leftNum, buhuacount, pizi);
+         this.playerDachupai.ReConnect(dachupai, reconnectFar);
        
         // The helper must be rebuilt only after the views, and only from local player 0's melds,
         // because it tracks the local hand alone.
-        this.mjHelper.ReConncet(laiziArr, PiziArr, mypai, cpgpai[0], cpgoper[0]);
+        this.mjHelper.ReConnect(laiziArr, PiziArr, mypai, cpgpai[0], cpgoper[0]);
        
         UILaizi.Self.SetBeilv(caifu);
         UILaizi.Self.SetLaizi(laiziArr[0]);

@@ -899,7 +899,7 @@ public class HandsPai : PaiArr
     #endregion
 
     #region 重新摸牌
-    public void ReConncet(byte[] hands, List<byte> mypai, byte lastpai)
+    public void ReConnect(byte[] hands, List<byte> mypai, byte lastpai)
     {
         // The last drawn tile is kept out of the sorted hand and restored into slot 0 after
         // sorting.

@@ -111,7 +111,7 @@ public class MJHelper
         }
     }
 
-    public void ReConncet(List<byte> laiziArr, List<byte> piziArr, List<byte> paiArr, List<byte> cpgpai, List<PaiOper> cpgoper)
+    public void ReConnect(List<byte> laiziArr, List<byte> piziArr, List<byte> paiArr, List<byte> cpgpai, List<PaiOper> cpgoper)
     {
         Init();
         SetLaizi(laiziArr, piziArr);
