@@ -567,12 +567,12 @@ public class GameRun : MonoBehaviour {
                     StartCoroutine(QiehuanbackSound());
                     Qihuansound = true;
                 }
-                UIeffectHelper.solf.Show_TingP(playerIndex);
+                UIeffectHelper.Self.Show_TingP(playerIndex);
                 break;
             // hold carries the number of doublings used. The countdown restarts so the doubling
             // choice does not use up the turn timer.
             case PaiOper.OPER_JIABEI:
-                UIeffectHelper.solf.Show_JiaB(playerIndex, hold);
+                UIeffectHelper.Self.Show_JiaB(playerIndex, hold);
                 if (playerIndex == 0)
                 {
                     playjbci = hold;

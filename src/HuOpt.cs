@@ -21,7 +21,7 @@ public class HuOpt : MonoBehaviour
 	
 	byte Ret;
 	private static HuOpt huopt=null;
-    public static HuOpt solf
+    public static HuOpt Self
     {
         get { return huopt; }
     }

@@ -292,7 +292,7 @@ public static class MessageLogic
             case 0x40C:
                 {
                     byte ret = m.ReadByte();
-                    HuOpt.solf.HuTypeFX(ret, m.ReadLong(), m.ReadLong());
+                    HuOpt.Self.HuTypeFX(ret, m.ReadLong(), m.ReadLong());
                     MJHelper.flgIsZahu = ret == 1;
                     MJHelper.IsAskingHu = false;
                 }

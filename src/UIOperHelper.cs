@@ -184,11 +184,11 @@ public class UIOperHelper : MonoBehaviour {
             {
                 if (GameRun.Self.playerjbci || GameRun.Self.TeachState)
                 {
-                    HuOpt.solf.ShowHuOPt(true);
+                    HuOpt.Self.ShowHuOPt(true);
                 }
                 else
                 {
-                    HuOpt.solf.ShowHuOPt(false);
+                    HuOpt.Self.ShowHuOPt(false);
                 }
             }
             else
@@ -340,7 +340,7 @@ public class UIOperHelper : MonoBehaviour {
         }
         Hide();
         // Clears the win timer so it cannot fire after the choice has been sent.
-        HuOpt.solf.Init();//防止PC端发送确认时计时器还存在
+        HuOpt.Self.Init();//防止PC端发送确认时计时器还存在
 		
 		// In the special-win mode, only the win is played here. The last CurrOper entry is removed
 		// as the handled win, and any remaining options are shown again. If none are left, pass is
@@ -380,7 +380,7 @@ public class UIOperHelper : MonoBehaviour {
             }
         }
         Hide();
-        HuOpt.solf.Init();//防止PC端发送确认时计时器还存在
+        HuOpt.Self.Init();//防止PC端发送确认时计时器还存在
 		
 		// Same follow-up as the win path. The last CurrOper entry is dropped, and the rest are
 		// shown again or pass is sent. The list must not be empty here, or RemoveAt(-1) throws.
@@ -463,13 +463,13 @@ public class UIOperHelper : MonoBehaviour {
             else
             {
                 Hide();
-                HuOpt.solf.Init();
+                HuOpt.Self.Init();
             }
         }
         else
         {
             Hide();
-            HuOpt.solf.Init();
+            HuOpt.Self.Init();
         }
     }
 

@@ -12,7 +12,7 @@ public class UIeffectHelper : MonoBehaviour
 
 	private static UIeffectHelper self = null;
 	
-	public static UIeffectHelper solf
+	public static UIeffectHelper Self
 	{
 		get { return UIeffectHelper.self; }
 	}
