@@ -202,7 +202,7 @@ public class GameRun : MonoBehaviour {
                                 if(mj.PaiVal == tp)
                                 {
                                     this.Hupai[0] = this.mjHelper.uiHupai(0, mj.PaiVal);
-                                    UIOperHelper.Self.ShowuiHipau(0, Hupai[0]);
+                                    UIOperHelper.Self.ShowuiHupai(0, Hupai[0]);
                                 }
                             }
                         }

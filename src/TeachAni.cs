@@ -432,7 +432,7 @@ public class TeachAni : MonoBehaviour
             {
                 hupai.Add(i);
             }
-            UIOperHelper.Self.ShowuiHipau(0, hupai);
+            UIOperHelper.Self.ShowuiHupai(0, hupai);
         }
     }
     byte currteachDachu;

@@ -42,7 +42,7 @@ public class UIOperHelper : MonoBehaviour {
 
         // The combination strip (OperBtns[7]) and the two waiting-tile rows (TingpaiBtns 2 and 3)
         // must be cached before Hide runs. The frame order here fixes the offsets used by
-        // ShowuiHipau.
+        // ShowuiHupai.
         operPaiArr = OperBtns[7].GetComponentsInChildren<Majiang>();
         hupaizshu.Add(TingpaiBtns[2].GetComponentsInChildren<UILabel>());
         uiHupaiPaiArr.Add(TingpaiBtns[2].GetComponentsInChildren<Majiang>());
@@ -645,7 +645,7 @@ public class UIOperHelper : MonoBehaviour {
     /// Lays out the tiles that would win for player 0 or 1, each with its remaining count under it.
     /// An empty list leaves the panel as it is.
     /// </summary>
-    public void ShowuiHipau(byte player, List<byte> hupai)
+    public void ShowuiHupai(byte player, List<byte> hupai)
     {
         float tileWidth = 45f;
         float gap = 5f;
@@ -704,7 +704,7 @@ public class UIOperHelper : MonoBehaviour {
     }
 
     /// <summary>
-    /// Here player is a raw TingpaiBtns index, not the 0 or 1 used by ShowuiHipau.
+    /// Here player is a raw TingpaiBtns index, not the 0 or 1 used by ShowuiHupai.
     /// </summary>
     public void ShowTingpai(byte player)
     {
@@ -724,10 +724,10 @@ public class UIOperHelper : MonoBehaviour {
             // Acts as a toggle: hovering again while the panel is open closes it.
             if (TingpaiBtns[2].active == false)
             {
-                ShowuiHipau(0, GameRun.Self.Hupai[0]);
+                ShowuiHupai(0, GameRun.Self.Hupai[0]);
                 if (GameRun.Self.flgTingpaiqian1)
                 {
-                    ShowuiHipau(1, GameRun.Self.Hupai[1]);
+                    ShowuiHupai(1, GameRun.Self.Hupai[1]);
                 }
             }
             else
@@ -747,7 +747,7 @@ public class UIOperHelper : MonoBehaviour {
 
             if (TingpaiBtns[2].active == false)
             {
-                Self.ShowuiHipau(0, guiparr);
+                Self.ShowuiHupai(0, guiparr);
             }
             else
             {
@@ -767,11 +767,11 @@ public class UIOperHelper : MonoBehaviour {
     {
         if (TingpaiBtns[2].gameObject.active)
         {
-            ShowuiHipau(0, GameRun.Self.Hupai[0]);
+            ShowuiHupai(0, GameRun.Self.Hupai[0]);
         }
         if (TingpaiBtns[3].gameObject.active)
         {
-            ShowuiHipau(1, GameRun.Self.Hupai[1]);
+            ShowuiHupai(1, GameRun.Self.Hupai[1]);
         }
     }
 }
