@@ -184,7 +184,7 @@ public class GameRun : MonoBehaviour {
                         SoundHelper.Self.PlaySound("mouseClick", SoundType.majiangSound);
                         UIOperHelper.Self.Hide();
                         UIDaojishi.Self.Hide();
-                        playerHandsPai.CloseChuah();
+                        playerHandsPai.CloseChahu();
                         UIOperHelper.Self.TingpaiHide();
                         TingpaiClick = false;
 
@@ -192,7 +192,7 @@ public class GameRun : MonoBehaviour {
                     else
                     {
                         
-                        playerHandsPai.CloseChuah();
+                        playerHandsPai.CloseChahu();
                         UIOperHelper.Self.TingpaiHide();
                         mj.ChaHu = true;
                         if (TingpaiClick)
@@ -222,7 +222,7 @@ public class GameRun : MonoBehaviour {
                     SoundHelper.Self.PlaySound("mouseClick", SoundType.majiangSound);
                     UIOperHelper.Self.Hide();
                     UIDaojishi.Self.Hide();
-                    playerHandsPai.CloseChuah();
+                    playerHandsPai.CloseChahu();
                     UIOperHelper.Self.TingpaiHide();
                     TingpaiClick = false;
                 }
@@ -240,7 +240,7 @@ public class GameRun : MonoBehaviour {
                 this.bianse.Clear();
                 base.StartCoroutine(this.playDapaiAni(0, mj.PaiVal));
                 SoundHelper.Self.PlaySound("mouseClick", SoundType.majiangSound);
-                playerHandsPai.CloseChuah();
+                playerHandsPai.CloseChahu();
                 UIOperHelper.Self.Hide();
                 UIDaojishi.Self.Hide();
             }

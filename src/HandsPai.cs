@@ -1067,7 +1067,7 @@ public class HandsPai : PaiArr
         return PlayerHandpai;
     }
 
-    public void CloseChuah()
+    public void CloseChahu()
     {
         foreach (List<Majiang> hand in AllPai)
         {

@@ -448,7 +448,7 @@ public class UIOperHelper : MonoBehaviour {
         {
             GameRun.Self.TingpaiClick = false;
             TingpaiHide();
-            GameRun.Self.playerHandsPai.CloseChuah();
+            GameRun.Self.playerHandsPai.CloseChahu();
             GameRun.Self.playerHandsPai.tingpai(0, false);
 
             // Backing out of ready-hand selection drops the last CurrOper entry, treated as the
