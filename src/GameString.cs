@@ -13,7 +13,7 @@ public static class GameString
     {
         if (inited)
             return;
-        TextAsset res = ResHelper.ChinestString();
+        TextAsset res = ResHelper.ChineseString();
         if (res == null)
             return;
         foreach (string line in res.text.Split('\n'))

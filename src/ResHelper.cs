@@ -68,7 +68,7 @@ public class ResHelper : MonoBehaviour
     /// 获取中文文字集合  Chinese/chineseString
     /// </summary>
     /// <returns></returns>
-    public static TextAsset ChinestString()
+    public static TextAsset ChineseString()
     {
         TextAsset ret = Resources.Load("Chinese/chineseString") as TextAsset;
         // Logs and returns null when the asset is absent.
