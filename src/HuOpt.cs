@@ -141,7 +141,7 @@ public class HuOpt : MonoBehaviour
 	
 	
 	
-	public void ShowHuOPt(bool showBei)
+	public void ShowHuOpt(bool showBei)
 	{
 
 		Show();

@@ -184,11 +184,11 @@ public class UIOperHelper : MonoBehaviour {
             {
                 if (GameRun.Self.playerjbci || GameRun.Self.TeachState)
                 {
-                    HuOpt.Self.ShowHuOPt(true);
+                    HuOpt.Self.ShowHuOpt(true);
                 }
                 else
                 {
-                    HuOpt.Self.ShowHuOPt(false);
+                    HuOpt.Self.ShowHuOpt(false);
                 }
             }
             else
