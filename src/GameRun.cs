@@ -278,7 +278,7 @@ public class GameRun : MonoBehaviour {
     }
     void Majiang_paiMouseIn(Majiang mj)
     {
-        mj.ISelected = true;
+        mj.IsSelected = true;
         playerDachupai.FindPaiChangecol(bianse, mj.PaiVal);
         playerCpgPai.FindPaiChangecol(bianse, mj.PaiVal);
         playerDeskPai.FindPaiChangecol(bianse, mj.PaiVal);
@@ -292,7 +292,7 @@ public class GameRun : MonoBehaviour {
 
     void Majiang_paiMouseOut(Majiang mj)
     {
-        mj.ISelected = false;
+        mj.IsSelected = false;
         foreach (Majiang tile in this.bianse)
         {
             tile.ReColor();

@@ -993,7 +993,7 @@ public class HandsPai : PaiArr
                 {
                     AllPai[playerindex][i].ChangeColor(co2_TingPai);
                     AllPai[playerindex][i].Tingpai = false;
-                    AllPai[playerindex][i].ISelected = false;
+                    AllPai[playerindex][i].IsSelected = false;
                 }
                 else
                 {

@@ -109,7 +109,7 @@ public class Majiang : MonoBehaviour
         }
     }
 
-    public bool ISelected
+    public bool IsSelected
     {
         // Raised lifts the face 0.06 toward -z. Lowering is skipped while ChaHu is set, so a ChaHu
         // tile stays up.
@@ -138,7 +138,7 @@ public class Majiang : MonoBehaviour
                 }
                 else
                 {
-                    ISelected = false;
+                    IsSelected = false;
                     gameObject.SetActiveRecursively(value);
                 }
             }
@@ -203,13 +203,13 @@ public class Majiang : MonoBehaviour
         get { return chahu; }
         set
         {
-            // The flag is set before ISelected because lowering reads ChaHu. Clearing it first is
+            // The flag is set before IsSelected because lowering reads ChaHu. Clearing it first is
             // what lets the face drop back.
             chahu = value;
             if (value)
-                this.ISelected = true;
+                this.IsSelected = true;
             else
-                this.ISelected = false;
+                this.IsSelected = false;
         }
     }
 
