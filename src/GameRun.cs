@@ -580,7 +580,7 @@ public class GameRun : MonoBehaviour {
                     {
                         if (flgTingpaiqian0)
                         {
-                            UIDaojishi.Self.ISAutoState = true;
+                            UIDaojishi.Self.IsAutoState = true;
                         }
                         UIDaojishi.Self.ShowOper(2, 8);
                     }
@@ -1063,16 +1063,16 @@ public class GameRun : MonoBehaviour {
                         UIOperHelper.Self.CheckOper(false);
                         if (MJHelper.CurrOper.Count > 0)
                         {
-                            UIDaojishi.Self.ISAutoState = false;
+                            UIDaojishi.Self.IsAutoState = false;
 
                         }
                         else if (flgTingpaiqian0)
                         {
-                            UIDaojishi.Self.ISAutoState = true;
+                            UIDaojishi.Self.IsAutoState = true;
                         }
                         else
                         {
-                            UIDaojishi.Self.ISAutoState = false;
+                            UIDaojishi.Self.IsAutoState = false;
                         }
                         UIOperHelper.Self.sishijiance();
 
@@ -1167,7 +1167,7 @@ public class GameRun : MonoBehaviour {
             {
                 if (MJHelper.CurrOper.Count > 0)
                 {
-                    UIDaojishi.Self.ISAutoState = false;
+                    UIDaojishi.Self.IsAutoState = false;
                 }
                 UIOperHelper.Self.sishijiance();
 

@@ -16,7 +16,7 @@ public class UIDaojishi : MonoBehaviour
     float ExpAniTime = 1f;
     bool isAutoState = false;
     int Daojishi2Auto = 0;
-    public bool ISAutoState
+    public bool IsAutoState
     {
         // Any change of auto state resets the consecutive-timeout count.
         set
@@ -143,7 +143,7 @@ public class UIDaojishi : MonoBehaviour
                 // cancel-auto button.
                 if (Daojishi2Auto > 1)
                 {
-                    ISAutoState = true;
+                    IsAutoState = true;
                     UIMainOper.Self.ShowGameOper(3);
                 }
             }

@@ -89,7 +89,7 @@ public class UIMainOper : MonoBehaviour
             }
         }
         // Hiding the buttons also clears auto state and any running countdown.
-        UIDaojishi.Self.ISAutoState = false;
+        UIDaojishi.Self.IsAutoState = false;
         UIDaojishi.Self.Hide();
     }
 
@@ -156,6 +156,6 @@ public class UIMainOper : MonoBehaviour
         }
         // Only auto state is cleared here. A running countdown keeps going, now with its normal
         // duration.
-        UIDaojishi.Self.ISAutoState = false;
+        UIDaojishi.Self.IsAutoState = false;
     }
 }
