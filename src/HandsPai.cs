@@ -539,7 +539,7 @@ public class HandsPai : PaiArr
     /// <summary>
     /// 鼠标移动到胡牌提示时，将对应的手牌变色。
     /// </summary>
-    public void butting_mousein(List<byte> tingpai)
+    public void tingbtn_mousein(List<byte> tingpai)
     {
         foreach (Majiang maj in MyPaiArr)
         {

@@ -530,7 +530,7 @@ public class UIOperHelper : MonoBehaviour {
 
     void sm_ting_MouseIn()
     {
-        GameRun.Self.playerHandsPai.butting_mousein(GameRun.Self.Tingpai);
+        GameRun.Self.playerHandsPai.tingbtn_mousein(GameRun.Self.Tingpai);
     }
 
     void sm_Btn_MouseOut()
