@@ -434,11 +434,11 @@ public class GameRun : MonoBehaviour {
             this.playerHandsPai.SortHandsPai(playerindex, false);
             if (clian == 0)
             {
-                playerHandsPai.Setroundtrun(true,true);
+                playerHandsPai.SetTurnRound(true,true);
             }
             else
             {
-                playerHandsPai.Setroundtrun(true, false);
+                playerHandsPai.SetTurnRound(true, false);
             }
             this.playerCpgPai.SetLeftPai(angang);
             this.playerHandsPai.tingpai(0, true);
@@ -900,7 +900,7 @@ public class GameRun : MonoBehaviour {
         {
             tile.ReColor();
         }
-        playerHandsPai.Setroundtrun(false, false);
+        playerHandsPai.SetTurnRound(false, false);
         EffectHelper.Self.ShowEffect(EffectNameIndex.Huang, this.gameObject.transform, 5);
         yield return new WaitForSeconds(3);
         playerHandsPai.PlayDaoPaiAnim(10);

@@ -828,7 +828,7 @@ public class HandsPai : PaiArr
     }
     #endregion
     #region 显示听牌状态
-    public void Setroundtrun(bool xianshi, bool anim)
+    public void SetTurnRound(bool xianshi, bool anim)
     {
         StartCoroutine(tingpaiAnim(xianshi, anim));
     }
