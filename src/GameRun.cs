@@ -35,7 +35,7 @@ public class GameRun : MonoBehaviour {
      bool Qihuansound = false;
 
      bool flgHaidilaoqian = false;
-     public bool playerjbci { get { if (playjbci < Jbcishu) return true; else return false; } }
+     public bool CanJiabei { get { if (playjbci < Jbcishu) return true; else return false; } }
      public bool TingpaiClick = false;
      public bool flgTingpaiqian0 = false;
      public bool flgTingpaiqian1 = false;

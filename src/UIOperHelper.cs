@@ -179,10 +179,10 @@ public class UIOperHelper : MonoBehaviour {
                 }
             }
             // When a win is offered, the row here is skipped and HuOpt shows the win choice. The
-            // extra choice is offered only for playerjbci or teaching mode.
+            // extra choice is offered only for CanJiabei or teaching mode.
             if (showBtn[3])
             {
-                if (GameRun.Self.playerjbci || GameRun.Self.TeachState)
+                if (GameRun.Self.CanJiabei || GameRun.Self.TeachState)
                 {
                     HuOpt.Self.ShowHuOpt(true);
                 }
@@ -214,7 +214,7 @@ public class UIOperHelper : MonoBehaviour {
         OperBtns[6].gameObject.SetActiveRecursively(true);
         OperBtns[3].localPosition = Offset * 1;
         OperBtns[3].gameObject.SetActiveRecursively(true);
-        if (GameRun.Self.playerjbci || GameRun.Self.TeachState)
+        if (GameRun.Self.CanJiabei || GameRun.Self.TeachState)
         {
             OperBtns[4].localPosition = Offset * 2;
             OperBtns[4].gameObject.SetActiveRecursively(true);
