@@ -991,7 +991,7 @@ public class HandsPai : PaiArr
             {
                 if (istingpaicgong)
                 {
-                    AllPai[playerindex][i].ChangeColor(co2_TingPai);
+                    AllPai[playerindex][i].ChangeColor(col2_TingPai);
                     AllPai[playerindex][i].Tingpai = false;
                     AllPai[playerindex][i].IsSelected = false;
                 }

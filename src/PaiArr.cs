@@ -26,7 +26,7 @@ public class PaiArr : MonoBehaviour
     public static readonly Color32 col_SamePai = new Color32(0, 231, 223, 255);
     public static readonly Color32 col_OperPai = new Color32(255, 245, 93, 255);
     public static readonly Color32 col_TingPai = new Color32(150, 150, 150, 255);
-    public static readonly Color32 co2_TingPai = new Color32(125, 125, 125, 255);
+    public static readonly Color32 col2_TingPai = new Color32(125, 125, 125, 255);
 
     /// <summary>
     /// The last discarded tile, or null. SoundHelper uses it to choose between the chongBao and hu
