@@ -877,13 +877,13 @@ public class GameRun : MonoBehaviour {
         bianse.Clear();
         UIMainOper.Self.Hide();
         UIOperHelper.Self.YingchanTing();
-        StartCoroutine(huanzhaung());
+        StartCoroutine(huangzhuang());
     }
     /// <summary>
     /// At a drawn round, the visible hand tiles are frozen and laid flat before the result panel
     /// opens.
     /// </summary>
-    IEnumerator huanzhaung()
+    IEnumerator huangzhuang()
     {
         
         foreach (Majiang item in playerHandsPai.MyPaiArr)
