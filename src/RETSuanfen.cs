@@ -111,8 +111,8 @@ public class RETSuanfen{
 
     public List<byte> Anindex = new List<byte>();
 
-    public List<string> ani0 = new List<string>();
-    public List<string> ani1 = new List<string>();
+    public List<string> aniLabels = new List<string>();
+    public List<string> aniValues = new List<string>();
 
     /// <summary>
     /// The loop only replaces both lists with empty ones, so running it twice gives the same result
@@ -123,8 +123,8 @@ public class RETSuanfen{
 
         for (int i = 0; i < 2; i++)
         {
-            ani0 = new List<string>();
-            ani1 = new List<string>();
+            aniLabels = new List<string>();
+            aniValues = new List<string>();
         }
 
     }
@@ -313,19 +313,19 @@ public class RETSuanfen{
     }
 
     /// <summary>
-    /// Adds three label/value pairs in parallel: ani0[i] is a label and ani1[i] is its value, so
+    /// Adds three label/value pairs in parallel: aniLabels[i] is a label and aniValues[i] is its value, so
     /// both lists must stay the same length and order. baopainum and jiabei are exponents of 2; for
     /// example jiabei 3 gives "x8".
     /// </summary>
     public void AddStringAnim(int buhuanum, int baopainum)
     {      
-        this.ani0.Add(GameString.cnString.FIX_BAOPAI);
-        this.ani0.Add(GameString.cnString.Sf_jiabei);
-        this.ani0.Add(GameString.cnString.Sf_heji);
+        this.aniLabels.Add(GameString.cnString.FIX_BAOPAI);
+        this.aniLabels.Add(GameString.cnString.Sf_jiabei);
+        this.aniLabels.Add(GameString.cnString.Sf_heji);
             
-        this.ani1.Add("x" + ((int)Mathf.Pow(2f, baopainum)));
-        this.ani1.Add("x" + ((int)Mathf.Pow(2f, this.jiabei)));
-        this.ani1.Add(this.chumen + GameString.cnString.Sf_fan); 
+        this.aniValues.Add("x" + ((int)Mathf.Pow(2f, baopainum)));
+        this.aniValues.Add("x" + ((int)Mathf.Pow(2f, this.jiabei)));
+        this.aniValues.Add(this.chumen + GameString.cnString.Sf_fan); 
                
         // Flower points are listed only in the range 1..7. 0 adds nothing, and 8 or more is left
         // off the list. The item goes into this.itemArr, which is not necessarily the list GetArr

@@ -346,19 +346,19 @@ public class UISuanfen : PaiArr
             jibenfanshu[index].text = sf.jibenfanshu + GameString.cnString.Sf_fan;
             jibenfanshu[index].bColor = bwinkaikou;
             jibenfanshu[index].eColor = ewinkaikou;
-            // Summary rows use slots 18 and up with larger text; more than three entries, or ani1
-            // shorter than ani0, runs past the lists.
-            for (int i = 0; i < sf.ani0.Count; ++i)
+            // Summary rows use slots 18 and up with larger text; more than three entries, or aniValues
+            // shorter than aniLabels, runs past the lists.
+            for (int i = 0; i < sf.aniLabels.Count; ++i)
             {
-                anilb0[i + 18].text = sf.ani0[i];
+                anilb0[i + 18].text = sf.aniLabels[i];
                 anilb0[i + 18].bColor = blosekaikou;
                 anilb0[i + 18].eColor = elosekaikou;
-                anilb1[i + 18].text = sf.ani1[i];
+                anilb1[i + 18].text = sf.aniValues[i];
                 anilb1[i + 18].bColor = bwinkaikou;
                 anilb1[i + 18].eColor = ewinkaikou;
                 anilb0[i + 18].transform.localScale = new UnityEngine.Vector3(35, 35, 0);
                 anilb1[i + 18].transform.localScale = new UnityEngine.Vector3(35, 35, 0);
-                if (!sf.ani0[i].Equals(string.Empty))
+                if (!sf.aniLabels[i].Equals(string.Empty))
                 {
                     aniItems[i + 18].gameObject.SetActiveRecursively(true);
                 }

@@ -286,7 +286,7 @@ public class UiTests
         sf.chumen = chumen;
         sf.AddStringAnim(huas, laizi);
         Assert.Equal(jiben, sf.jibenfanshu);
-        Assert.Equal(new[] { "x" + (1 << laizi), "x" + (1 << jiabei), chumen + "番" }, sf.ani1);
+        Assert.Equal(new[] { "x" + (1 << laizi), "x" + (1 << jiabei), chumen + "番" }, sf.aniValues);
         Assert.Equal(flowers, sf.itemArr.Find(i => i.name == "花牌")?.fan ?? 0);
     }
 
