@@ -13,8 +13,6 @@ public class cameraYingzi : MonoBehaviour {
 	void OnPreRender()
 	{
 		currC.clearFlags = CameraClearFlags.Color;
-
-		currC.clearFlags = CameraClearFlags.Color;
 		currC.SetReplacementShader(shader, string.Empty);
 	}
 
