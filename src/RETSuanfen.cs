@@ -313,9 +313,9 @@ public class RETSuanfen{
     }
 
     /// <summary>
-    /// Adds three label/value pairs in parallel: aniLabels[i] is a label and aniValues[i] is its value, so
-    /// both lists must stay the same length and order. baopainum and jiabei are exponents of 2; for
-    /// example jiabei 3 gives "x8".
+    /// Adds three label/value pairs in parallel: aniLabels[i] is a label and aniValues[i] is its
+    /// value, so both lists must stay the same length and order. baopainum and jiabei are exponents
+    /// of 2; for example jiabei 3 gives "x8".
     /// </summary>
     public void AddStringAnim(int buhuanum, int baopainum)
     {      
