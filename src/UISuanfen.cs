@@ -346,8 +346,8 @@ public class UISuanfen : PaiArr
             jibenfanshu[index].text = sf.jibenfanshu + GameString.cnString.Sf_fan;
             jibenfanshu[index].bColor = bwinkaikou;
             jibenfanshu[index].eColor = ewinkaikou;
-            // Summary rows use slots 18 and up with larger text; more than three entries, or aniValues
-            // shorter than aniLabels, runs past the lists.
+            // Summary rows use slots 18 and up with larger text; more than three entries, or
+            // aniValues shorter than aniLabels, runs past the lists.
             for (int i = 0; i < sf.aniLabels.Count; ++i)
             {
                 anilb0[i + 18].text = sf.aniLabels[i];
